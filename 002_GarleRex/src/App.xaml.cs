@@ -1,0 +1,280 @@
+using GarleRex.Business;
+using GarleRex.Controls;
+using GarleRex.Converters;
+using GarleRex.Dependency;
+using GarleRex.Services;
+using GarleRex.Services.Cache;
+using GarleRex.Services.Interfaces;
+using GarleRex.Services.Repo;
+using GarleRex.ViewModel.Base;
+using GarleRex.Views;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using Plugin.Multilingual;
+using System;
+using Tsunami.Essentials.Xamarin;
+using Xamarin.Forms;
+using DynamicResource = Xamarin.Forms.Internals.DynamicResource;
+
+namespace GarleRex
+{
+    /// <summary>
+    /// Class App.
+    /// Implements the <see cref="Xamarin.Forms.Application" />
+    /// </summary>
+    /// <seealso cref="Xamarin.Forms.Application" />
+    public partial class App : Xamarin.Forms.Application
+    {
+        #region Constructor
+
+        public App()
+        {
+            InitializeComponent();
+            // AppId is set to an all-zero value here; nothing in this constructor reads it again.
+            AppId = "00000000-0000-0000-0000-000000000000";            
+            #region Inject Services
+
+            // Services are registered before the endpoint switch and the shell are built, so
+            // anything resolved from that point on finds them.
+            StaticServices
+                .InitializeServices()
+                .RegistryStaticService<ICacheService, CacheService>()
+                .RegistryStaticService<AppService, AppService>()
+                .RegistryStaticService<ISettingsService, AppSettingsService>()
+                .RegistryStaticService<IConnectivityService, ConnectivityService>()
+                .RegistryStaticService<ITokenService, TokenService>()
+                .RegistryStaticService<AuthAppService, AuthAppService>()
+                .RegistryStaticService<IEquipmentService, EquipmentService>()
+                .RegistryStaticService<IInterventionReportService, InterventionReportService>()
+                .RegistryStaticService<IUserService, UserService>()
+                .RegistryStaticService<IAssetService, AssetService>()
+                .RegistryStaticService<ILanguageService, LanguageService>()
+                .RegistryStaticService<IRessourcesServices, RessourcesServices>()
+                .BuildServices();
+
+            #endregion
+
+
+            // The root page of your application
+            if (ApiEndpointOptionViewModel.UserSetting.HasValue)
+            {
+                // Only a stored user choice switches servers; with no stored value the endpoint is
+                // not changed here.
+                switch (ApiEndpointOptionViewModel.UserSetting.Value)
+                {
+                    // 0, 1 and 2 select production, development and test; any other stored value
+                    // leaves the endpoint as it is.
+                    case 0:
+                        SettingsApiEndpoint.Instance.SetEndpointPROD();
+                        break;
+                    case 1:
+                        SettingsApiEndpoint.Instance.SetEndpointDEV();
+                        break;
+                    case 2:
+                        SettingsApiEndpoint.Instance.SetEndpointTEST();
+                        break;
+                }
+            }
+
+
+            // The shell is created last, after services and endpoint are set, so its pages start
+            // against the chosen server.
+            MainPage = new Views.AppShell();
+        }
+
+        #endregion
+
+        #region Resources
+
+        /// <summary>
+        /// Builds every shared style in code and replaces Resources as a whole, so keys added
+        /// elsewhere before this call are lost.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            var resources = new ResourceDictionary();
+
+            var colorTheme = new ResourceDictionary();
+            colorTheme.SetAndLoadSource(new Uri("Themes/LightTheme.xaml;assembly=GarleRex", UriKind.RelativeOrAbsolute),
+                                        "Themes/LightTheme.xaml", typeof(App).Assembly, null);
+            resources.Add("ColorTheme", colorTheme);
+            resources.Add("FalseValue", false);
+            resources.Add("TrueValue", true);
+
+            var fontSizeSmall = new OnPlatform<double> { iOS = 16d, Android = 14d };
+            resources.Add("FontSizeSmall", fontSizeSmall);
+            var fontSizeMedium = new OnPlatform<double> { iOS = 20d, Android = 18d };
+            resources.Add("FontSizeMedium", fontSizeMedium);
+            var fontSizeLarger = new OnPlatform<double> { iOS = 24d, Android = 22d };
+            resources.Add("FontSizeLarger", fontSizeLarger);
+
+            var labelStyle = new Style(typeof(Label));
+            labelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = 20d });
+            labelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorPrimary") });
+            resources.Add(labelStyle);
+
+            var validationErrorLabelStyle = new Style(typeof(Label));
+            validationErrorLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorError") });
+            validationErrorLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = (double)fontSizeSmall });
+            resources.Add("ValidationErrorLabelStyle", validationErrorLabelStyle);
+
+            var listHeader = new Style(typeof(Frame));
+            listHeader.Setters.Add(new Setter { Property = Frame.CornerRadiusProperty, Value = 0f });
+            listHeader.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = new DynamicResource("ColorHeaderGrey") });
+            listHeader.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(10d, 12d) });
+            resources.Add("ListHeader", listHeader);
+
+            var entryHeaderLabelFontSize = new OnPlatform<double> { iOS = 20d, Android = 16d };
+            resources.Add("FontSizeLEntryHeaderLabel", entryHeaderLabelFontSize);
+            var entryHeaderLabelMargin = new OnPlatform<Thickness>
+            {
+                iOS = new Thickness(3d, 10d, 3d, 0d),
+                Android = new Thickness(3d, 0d)
+            };
+            resources.Add("EntryHeaderLabelMargin", entryHeaderLabelMargin);
+
+            var entryHeaderLabelStyle = new Style(typeof(Label));
+            entryHeaderLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = (double)entryHeaderLabelFontSize });
+            entryHeaderLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorPrimary") });
+            entryHeaderLabelStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Start });
+            entryHeaderLabelStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = (Thickness)entryHeaderLabelMargin });
+            resources.Add("EntryHeaderLabelStyle", entryHeaderLabelStyle);
+
+            var menuUserName = new Style(typeof(Label));
+            menuUserName.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = 16d });
+            menuUserName.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorGreyText") });
+            resources.Add("MenuUserName", menuUserName);
+
+            var menuItemLabel = new Style(typeof(Label));
+            menuItemLabel.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = 16d });
+            resources.Add("MenuItemLabel", menuItemLabel);
+
+            var noHistoryLabel = new Style(typeof(Label));
+            noHistoryLabel.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = 14d });
+            noHistoryLabel.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorGreyText") });
+            resources.Add("NoHistoryLabel", noHistoryLabel);
+
+            var internetRequiredLabel = new Style(typeof(Label));
+            internetRequiredLabel.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = (double)fontSizeLarger });
+            internetRequiredLabel.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("ColorWarning") });
+            resources.Add("InternetRequiredLabel", internetRequiredLabel);
+
+            var simpleEntryStyle = new Style(typeof(Entry));
+            simpleEntryStyle.Setters.Add(new Setter { Property = Entry.TextColorProperty, Value = new DynamicResource("ColorTextDark") });
+            simpleEntryStyle.Setters.Add(new Setter { Property = Entry.PlaceholderColorProperty, Value = new DynamicResource("ColorGreyText") });
+            resources.Add("SimpleEntryStyle", simpleEntryStyle);
+
+            var entryStyle = new Style(typeof(Entry));
+            entryStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0d) });
+            entryStyle.Setters.Add(new Setter { Property = Entry.FontSizeProperty, Value = (double)entryHeaderLabelFontSize });
+            entryStyle.Setters.Add(new Setter { Property = Entry.TextColorProperty, Value = new DynamicResource("ColorTextDark") });
+            entryStyle.Setters.Add(new Setter { Property = Entry.PlaceholderColorProperty, Value = new DynamicResource("ColorGreyText") });
+            resources.Add("EntryStyle", entryStyle);
+
+            var simplePickerStyle = new Style(typeof(Picker));
+            simplePickerStyle.Setters.Add(new Setter { Property = Picker.TextColorProperty, Value = new DynamicResource("ColorTextDark") });
+            resources.Add("SimplePickerStyle", simplePickerStyle);
+
+            var pickerStyle = new Style(typeof(Picker));
+            pickerStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0d) });
+            pickerStyle.Setters.Add(new Setter { Property = Picker.FontSizeProperty, Value = (double)entryHeaderLabelFontSize });
+            pickerStyle.Setters.Add(new Setter { Property = Picker.TextColorProperty, Value = new DynamicResource("ColorTextDark") });
+            resources.Add("PickerStyle", pickerStyle);
+
+            var navigationPageStyle = new Style(typeof(NavigationPage));
+            navigationPageStyle.Setters.Add(new Setter { Property = NavigationPage.BarBackgroundColorProperty, Value = new DynamicResource("ColorBarBackground") });
+            navigationPageStyle.Setters.Add(new Setter { Property = NavigationPage.BarTextColorProperty, Value = new DynamicResource("ColorText") });
+            resources.Add(navigationPageStyle);
+
+            var activityIndicatorStyle = new Style(typeof(ActivityIndicator));
+            activityIndicatorStyle.Setters.Add(new Setter { Property = ActivityIndicator.ColorProperty, Value = new DynamicResource("ColorPrimary") });
+            resources.Add(activityIndicatorStyle);
+
+            var valbevexNavigationPageStyle = new Style(typeof(ValbevexNavigationPage));
+            valbevexNavigationPageStyle.Setters.Add(new Setter { Property = NavigationPage.BarBackgroundColorProperty, Value = new DynamicResource("ColorBarBackground") });
+            valbevexNavigationPageStyle.Setters.Add(new Setter { Property = NavigationPage.BarTextColorProperty, Value = new DynamicResource("ColorText") });
+            resources.Add(valbevexNavigationPageStyle);
+
+            var buttonBorderRadiusSize = new OnPlatform<int> { iOS = 28, Android = 50 };
+            resources.Add("myButonBorderRadiusSize", buttonBorderRadiusSize);
+            var buttonFontSize = new OnPlatform<double> { iOS = 22d, Android = 20d };
+            resources.Add("ButtonFontSize", buttonFontSize);
+
+            var buttonStyle = new Style(typeof(Button));
+            buttonStyle.Setters.Add(new Setter { Property = Button.FontSizeProperty, Value = (double)buttonFontSize });
+            buttonStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = new DynamicResource("ColorPrimary") });
+            buttonStyle.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = new DynamicResource("ColorText") });
+            buttonStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
+            buttonStyle.Setters.Add(new Setter { Property = Button.PaddingProperty, Value = new Thickness(5d, 10d) });
+            buttonStyle.Setters.Add(new Setter { Property = Button.BorderRadiusProperty, Value = (int)buttonBorderRadiusSize });
+            resources.Add(buttonStyle);
+
+            var slimButton = new Style(typeof(Button));
+            slimButton.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = new DynamicResource("ColorPrimary") });
+            slimButton.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = new DynamicResource("ColorText") });
+            slimButton.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
+            slimButton.Setters.Add(new Setter { Property = Button.PaddingProperty, Value = new Thickness(5d, 10d) });
+            slimButton.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 55d });
+            slimButton.Setters.Add(new Setter { Property = Button.CornerRadiusProperty, Value = (int)buttonBorderRadiusSize });
+            resources.Add("SlimButton", slimButton);
+
+            var inverseButton = new Style(typeof(Button)) { BasedOn = slimButton };
+            inverseButton.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
+            inverseButton.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = new DynamicResource("ColorPrimary") });
+            inverseButton.Setters.Add(new Setter { Property = Button.BorderColorProperty, Value = new DynamicResource("ColorPrimary") });
+            inverseButton.Setters.Add(new Setter { Property = Button.BorderWidthProperty, Value = 2d });
+            resources.Add("InverseButton", inverseButton);
+
+            var inverseButtonUpdatable = new Style(typeof(UpdatableButton)) { BasedOn = inverseButton };
+            inverseButtonUpdatable.Setters.Add(new Setter { Property = Button.FontSizeProperty, Value = (double)buttonFontSize });
+            inverseButtonUpdatable.Setters.Add(new Setter { Property = Button.BorderRadiusProperty, Value = (int)buttonBorderRadiusSize });
+            resources.Add("InverseButtonUpdatable", inverseButtonUpdatable);
+
+            var circleStatusFontSize = new OnPlatform<double> { iOS = 16d, Android = 11d };
+            resources.Add("CircleStatusFontSize", circleStatusFontSize);
+
+            var circleStatus = new Style(typeof(Label));
+            circleStatus.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = (double)circleStatusFontSize });
+            circleStatus.Setters.Add(new Setter { Property = Label.VerticalTextAlignmentProperty, Value = TextAlignment.Center });
+            resources.Add("CircleStatus", circleStatus);
+
+            resources.Add("FontAwesomeSolid", new OnPlatform<string> { iOS = "FontAwesome5Free-Solid", Android = "FontAwesome5Solid.otf#Solid" });
+            resources.Add("FontAwesomeRegular", new OnPlatform<string> { iOS = "FontAwesome5Free-Regular", Android = "FontAwesome5Regular.otf#Regular" });
+            resources.Add("FontAwesomeBrands", new OnPlatform<string> { iOS = "FontAwesome5Free-Brands", Android = "FontAwesome5Brands.otf#Brands" });
+
+            resources.Add("LocalMenuIconConverter", new MenuIconConverter());
+            resources.Add("InverseBoolConverter", new InverseBoolConverter());
+            resources.Add("NoItemsConverter", new NoItemsConverter());
+            resources.Add("UserFullNameConverter", new UserFullNameConverter());
+            resources.Add("StringToBoolConverter", new StringToBoolConverter());
+            resources.Add("CircleStatusColorConverter", new CircleStatusColorConverter());
+            resources.Add("UtcDateToStringConverter", new UtcDateToStringConverter());
+
+            Resources = resources;
+        }
+
+        #endregion
+
+        #region Event
+
+        protected override void OnStart()
+        {
+            // Sets the language from the device culture on each start, before AppCenter begins
+            // reporting.
+            CrossMultilingual.Current.CurrentCultureInfo = System.Globalization.CultureInfo.CurrentCulture;
+            AppCenter.Start($"android={GarleRex.Constants.X_ANDROID_APP_CENTER_KEY};" +
+                              $"ios={GarleRex.Constants.X_IOS_APP_CENTER_KEY};",
+                              typeof(Analytics), typeof(Crashes));
+        }
+
+        protected override void OnSleep()
+        {
+            // Asks listeners to save pending intervention reports while the app goes to the
+            // background.
+            MessagingService.Current.SendMessage(MessageKeys.UPDATE_INTERVENTION_REPORT);
+        }
+        #endregion
+
+    }
+}

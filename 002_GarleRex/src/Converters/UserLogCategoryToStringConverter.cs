@@ -1,0 +1,45 @@
+using AutoMapper;
+using Valbevex.Domain;
+using GarleRex.Resources;
+using GarleRex.Validations;
+using System;
+using System.Resources;
+using System.Text;
+using Xamarin.Forms;
+
+namespace GarleRex.Converters
+{
+    public class UserLogCategoryToStringConverter : IValueConverter
+    {
+        private static ResourceManager rm = new ResourceManager(typeof(AppResources).FullName, typeof(AppResources).Assembly);
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // A null or wrongly typed value makes the cast throw and shows "N/A".
+            try
+            {
+                // Resource key is "UserLogCategory_" plus the enum name, e.g. SOS_REQUESTED looks
+                // up "UserLogCategory_SOS_REQUESTED".
+                var category = (UserLogCategory)value;
+                return GetResxNameByValue("UserLogCategory_" + category.ToString());
+            }
+            catch (Exception)
+            {
+                return "N/A";
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Looks up in the current UI culture, not the culture passed to Convert.
+        /// </summary>
+        private string GetResxNameByValue(string value)
+        {
+            return rm.GetString(value);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GarleRex.Themes
+{
+    [XamlFilePath("Themes\\LightTheme.xaml")]
+    public partial class LightTheme : ResourceDictionary
+    {
+        public LightTheme()
+        {
+            // Without this call the XAML colour keys are never loaded.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using GarleRex.ViewModels;
+using GarleRex.Views.Base;
+
+namespace GarleRex.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PhoneNumberVerificationCodeView : ExtendedContentPage
+    {
+        public PhoneNumberVerificationCodeView ()
+		{
+			// Builds the XAML controls; bindings stay empty until BindingContext is assigned.
+			InitializeComponent ();
+        }
+    }
+
+}

@@ -1,0 +1,42 @@
+using System;
+using UIKit;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.iOS;
+using GarleRex.Controls;
+using GarleRex.iOS.Controls;
+
+[assembly: ExportRenderer(typeof(ValbevexActivityIndicator), typeof(ValbevexActivityIndicatorRendererr))]
+namespace GarleRex.iOS.Controls
+{
+    /// <summary>
+    /// Hosts the spinner inside a clear container view, which becomes the native control in place
+    /// of the Forms element.
+    /// </summary>
+    public class ValbevexActivityIndicatorRendererr : ViewRenderer
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<View> e)
+        {
+            base.OnElementChanged(e);
+
+            ValbevexActivityIndicator foo = (ValbevexActivityIndicator)base.Element;
+
+            Console.WriteLine(foo.Color.ToHex());
+            // The color is read only once, when the element is attached.
+            var indicatorView = new UIActivityIndicatorView
+            {
+                Color = foo.Color.ToUIColor()
+            };
+            var nativeIndicatorView = new UIView
+            {
+                BackgroundColor = UIColor.Clear
+            };
+            nativeIndicatorView.AddSubview(indicatorView);
+
+            SetNativeControl(nativeIndicatorView);
+
+            // Animation starts here and is never stopped in this renderer; the element's
+            // visibility decides when it is seen.
+            indicatorView.StartAnimating();
+        }
+    }
+}
