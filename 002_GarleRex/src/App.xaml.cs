@@ -1,19 +1,14 @@
-using GarleRex.Business;
+using GarleRex.Boostrap;
 using GarleRex.Controls;
 using GarleRex.Converters;
-using GarleRex.Dependency;
 using GarleRex.Services;
-using GarleRex.Services.Cache;
-using GarleRex.Services.Interfaces;
-using GarleRex.Services.Repo;
-using GarleRex.ViewModel.Base;
+using GarleRex.Themes;
 using GarleRex.Views;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Multilingual;
 using System;
-using Tsunami.Essentials.Xamarin;
 using Xamarin.Forms;
 using DynamicResource = Xamarin.Forms.Internals.DynamicResource;
 
@@ -31,56 +26,35 @@ namespace GarleRex
         public App()
         {
             InitializeComponent();
-            // AppId is set to an all-zero value here; nothing in this constructor reads it again.
-            AppId = "00000000-0000-0000-0000-000000000000";            
             #region Inject Services
 
-            // Services are registered before the endpoint switch and the shell are built, so
-            // anything resolved from that point on finds them.
-            StaticServices
-                .InitializeServices()
-                .RegistryStaticService<ICacheService, CacheService>()
-                .RegistryStaticService<AppService, AppService>()
-                .RegistryStaticService<ISettingsService, AppSettingsService>()
-                .RegistryStaticService<IConnectivityService, ConnectivityService>()
-                .RegistryStaticService<ITokenService, TokenService>()
-                .RegistryStaticService<AuthAppService, AuthAppService>()
-                .RegistryStaticService<IEquipmentService, EquipmentService>()
-                .RegistryStaticService<IInterventionReportService, InterventionReportService>()
-                .RegistryStaticService<IUserService, UserService>()
-                .RegistryStaticService<IAssetService, AssetService>()
-                .RegistryStaticService<ILanguageService, LanguageService>()
-                .RegistryStaticService<IRessourcesServices, RessourcesServices>()
-                .BuildServices();
+            // Services are registered before navigation starts, so anything resolved from that
+            // point on finds them.
+            AppContainer.RegisterDependencies();
 
             #endregion
 
+            SetTheme(RequestedTheme);
+            RequestedThemeChanged += OnRequestedThemeChanged;
 
-            // The root page of your application
-            if (ApiEndpointOptionViewModel.UserSetting.HasValue)
-            {
-                // Only a stored user choice switches servers; with no stored value the endpoint is
-                // not changed here.
-                switch (ApiEndpointOptionViewModel.UserSetting.Value)
-                {
-                    // 0, 1 and 2 select production, development and test; any other stored value
-                    // leaves the endpoint as it is.
-                    case 0:
-                        SettingsApiEndpoint.Instance.SetEndpointPROD();
-                        break;
-                    case 1:
-                        SettingsApiEndpoint.Instance.SetEndpointDEV();
-                        break;
-                    case 2:
-                        SettingsApiEndpoint.Instance.SetEndpointTEST();
-                        break;
-                }
-            }
+            // The root page of your application: login, the offline notice or the main tabs. The
+            // API base URL comes from the settings (App.config).
+            _ = AppContainer.Resolve<INavigationService>().InitializeAsync();
+        }
 
+        #endregion
 
-            // The shell is created last, after services and endpoint are set, so its pages start
-            // against the chosen server.
-            MainPage = new Views.AppShell();
+        #region Properties
+
+        public static Guid UserOid => AppContainer.Resolve<ISettingsService>().GetUserOid();
+
+        public static bool UserIsPro { get; set; }
+
+        public static bool UserHasWellnessCheck { get; set; }
+
+        public static void ClearUserOid()
+        {
+            AppContainer.Resolve<ISettingsService>().SetUserOid(Guid.Empty);
         }
 
         #endregion
@@ -263,16 +237,28 @@ namespace GarleRex
             // Sets the language from the device culture on each start, before AppCenter begins
             // reporting.
             CrossMultilingual.Current.CurrentCultureInfo = System.Globalization.CultureInfo.CurrentCulture;
-            AppCenter.Start($"android={GarleRex.Constants.X_ANDROID_APP_CENTER_KEY};" +
-                              $"ios={GarleRex.Constants.X_IOS_APP_CENTER_KEY};",
+            AppCenter.Start($"android={GarleRex.Constants.AppCenterKeys.X_ANDROID_APP_CENTER_KEY};" +
+                              $"ios={GarleRex.Constants.AppCenterKeys.X_IOS_APP_CENTER_KEY};",
                               typeof(Analytics), typeof(Crashes));
         }
 
-        protected override void OnSleep()
+        /// <summary>
+        /// Handler signature matches Application.RequestedThemeChanged.
+        /// </summary>
+        private void OnRequestedThemeChanged(object s, AppThemeChangedEventArgs a)
         {
-            // Asks listeners to save pending intervention reports while the app goes to the
-            // background.
-            MessagingService.Current.SendMessage(MessageKeys.UPDATE_INTERVENTION_REPORT);
+            // RequestedTheme may be OSAppTheme.Unspecified; it is passed on unchanged.
+            SetTheme(a.RequestedTheme);
+        }
+
+        /// <summary>
+        /// Merges the dark colours for the dark theme and the light ones otherwise, so the
+        /// DynamicResource colour keys resolve.
+        /// </summary>
+        public void SetTheme(OSAppTheme theme)
+        {
+            Resources.MergedDictionaries.Clear();
+            Resources.MergedDictionaries.Add(theme == OSAppTheme.Dark ? new DarkTheme() : (ResourceDictionary)new LightTheme());
         }
         #endregion
 

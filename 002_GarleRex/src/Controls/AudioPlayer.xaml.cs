@@ -3,12 +3,10 @@ using System.IO;
 using System.Windows.Input;
 using Valbevex.Domain;
 using Acr.UserDialogs;
-using Essential.Guards;
 using GarleRex.Boostrap;
 using GarleRex.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LogLevel = Essential.Diagnostics.LogLevel;
 
 namespace GarleRex.Controls
 {

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Valbevex.Domain.SharedKernel.Model;
 using GarleRex.Controls.Base;
 using GarleRex.Helpers;
 

@@ -21,11 +21,11 @@ namespace GarleRex.Converters
                     // shows the help colour.
                     return StyleHelper.FindResource<Color>("ColorRequestedHelp");
                 }
-                else if (circle?.MemberOfCircle?.Status == CircleStatus.Request)
+                else if (circle?.MemberOfCircle?.Status == CircleStatus.Pending)
                 {
                     // Uses the shared status colour, so pending rows match the
                     // CircleStatusColorConverter indicator.
-                    return CircleStatusColorConverter.GetColor(CircleStatus.Request);
+                    return CircleStatusColorConverter.GetColor(CircleStatus.Pending);
                 }
             }
 
@@ -40,9 +40,9 @@ namespace GarleRex.Converters
         {
             switch (status)
             {
-                case CircleStatus.Member:
+                case CircleStatus.Accepted:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusGreen");
-                case CircleStatus.Human:
+                case CircleStatus.Declined:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusRed");
                 default:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusOrange");

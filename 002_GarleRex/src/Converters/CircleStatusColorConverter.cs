@@ -32,16 +32,16 @@ namespace GarleRex.Converters
         }
 
         /// <summary>
-        /// Member maps to the green key, Human to red, and every other status, Request included, to
+        /// Accepted maps to the green key, Declined to red, and every other status, Pending included, to
         /// orange.
         /// </summary>
         public static Color GetColor(CircleStatus status)
         {
             switch (status)
             {
-                case CircleStatus.Member:
+                case CircleStatus.Accepted:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusGreen");
-                case CircleStatus.Human:
+                case CircleStatus.Declined:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusRed");
                 default:
                     return StyleHelper.FindResource<Color>("ColorCircleStatusOrange");

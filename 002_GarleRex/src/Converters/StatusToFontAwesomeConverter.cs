@@ -17,11 +17,11 @@ namespace GarleRex.Converters
             {
                 switch ((CircleStatus)value)
                 {
-                    case CircleStatus.Member:
+                    case CircleStatus.Accepted:
                         return isSmallSize ? "\uF111" : "\uF0C8";
-                    case CircleStatus.Human:
+                    case CircleStatus.Declined:
                         return isSmallSize ? "\uF111" : "\uF0C8";
-                    case CircleStatus.Request:
+                    case CircleStatus.Pending:
                         return isSmallSize ? "\uF111" : "\uF0C8";
                 }
             }

@@ -22,17 +22,17 @@ namespace GarleRex.Converters
                 ShowPendingOnly = parameterAsBool;
             }
 
-            // In pending-only mode only Request gets a label; every other value gives an empty
+            // In pending-only mode only Pending gets a label; every other value gives an empty
             // string.
             if (ShowPendingOnly) 
             {
-                if(val?.ToString() != CircleStatus.Request.ToString())
+                if(val?.ToString() != CircleStatus.Pending.ToString())
                 {
                     return string.Empty;
                 }
             }
 
-            // Looks up "Status_" plus the value's text, e.g. Request gives "Status_Request"; a
+            // Looks up "Status_" plus the value's text, e.g. Pending gives "Status_Pending"; a
             // null value gives "Status_", and a missing key gives null.
             return GetResxNameByValue($"Status_{val}");
         }

@@ -22,14 +22,14 @@ namespace GarleRex.Converters
                 var status = (UserLogCategory)value;
                 switch (status)
                 {
-                    case UserLogCategory.HELP_LOG_CIRCLE_ACC_LOCATION:
-                    case UserLogCategory.FALL_ACCELEROMETER:
-                    case UserLogCategory.SOS_REQUESTED:
+                    case UserLogCategory.HelpRequested:
+                    case UserLogCategory.ActivityGracePeriodEnded:
+                    case UserLogCategory.WellnessCheckOverdueReport:
                         return StyleHelper.FindResource<Color>("ColorLogEmergency");
-                    case UserLogCategory.HELP_LOG_OTHER_REQUESTED:
-                    case UserLogCategory.FALL_MANUAL:
-                    case UserLogCategory.COVID19_TEMPERATURE_ALARM:
-                    case UserLogCategory.COVID19_RISK_LOCATION:
+                    case UserLogCategory.ActivityOverdue:
+                    case UserLogCategory.WellnessCheckReportDueReminder:
+                    case UserLogCategory.IvrHelpRequestCallToCircleMember:
+                    case UserLogCategory.IvrWellnessCheckReportOverdueCallToCircleMember:
                         return StyleHelper.FindResource<Color>("ColorLogWarning");
                     default:
                         return StyleHelper.FindResource<Color>("ColorPrimary");

@@ -18,8 +18,8 @@ namespace GarleRex.Converters
             // A null or wrongly typed value makes the cast throw and shows "N/A".
             try
             {
-                // Resource key is "UserLogCategory_" plus the enum name, e.g. SOS_REQUESTED looks
-                // up "UserLogCategory_SOS_REQUESTED".
+                // Resource key is "UserLogCategory_" plus the enum name, e.g. HelpRequested looks
+                // up "UserLogCategory_HelpRequested".
                 var category = (UserLogCategory)value;
                 return GetResxNameByValue("UserLogCategory_" + category.ToString());
             }

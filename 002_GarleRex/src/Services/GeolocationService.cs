@@ -149,7 +149,7 @@ namespace GarleRex.Services
             {
                 // A null user leaves the previous permission unchanged rather than turning GPS
                 // off.
-                _sendGPS = user.UserSettings.HasSetting(UserSettings.CanSendGPS);
+                _sendGPS = user.UserSettings.HasSetting(UserSettings.SendGPS);
             }
         }
 

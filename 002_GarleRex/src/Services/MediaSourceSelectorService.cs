@@ -2,7 +2,6 @@ using GarleRex.Models;
 using GarleRex.Resources;
 using Valbevex.Domain;
 using Valbevex.Domain.Models;
-using GarleRex.Services.Interfaces;
 using GarleRex.ViewModels;
 using GarleRex.ViewModels.Base;
 using Microsoft.AppCenter.Crashes;

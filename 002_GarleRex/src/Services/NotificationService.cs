@@ -27,12 +27,12 @@ namespace GarleRex.Services
         }
 
         /// <summary>
-        /// Parsing is case-sensitive and exact. Null, empty or unknown names return Unknown instead
+        /// Parsing is case-sensitive and exact. Null, empty or unknown names return Unspecified instead
         /// of throwing.
         /// </summary>
         public NotificationCategory GetCategory(string categoryString)
         {
-            NotificationCategory category = NotificationCategory.Unknown;
+            NotificationCategory category = NotificationCategory.Unspecified;
             try
             {
                 category = (NotificationCategory)Enum.Parse(typeof(NotificationCategory), categoryString);

@@ -166,7 +166,7 @@ namespace GarleRex.ViewModels
 
         private async void OnCancel()
         {
-            await _navigationService.NavigateBackAsync(maxDepth: 1);
+            await _navigationService.NavigateBackAsync(1);
         }
 
         private async void OnSave()
@@ -218,7 +218,7 @@ namespace GarleRex.ViewModels
                 // Runs only after the update succeeded; an update failure skips the refresh and
                 // the back navigation and lands in the catch.
                 await GetUserDetailsAsync(); // refresh model for menu
-                await _navigationService.NavigateBackAsync(maxDepth: 1);
+                await _navigationService.NavigateBackAsync(1);
             }
             catch (Exception ex)
             {

@@ -219,7 +219,7 @@ namespace GarleRex.ViewModels
 
         private async void OnCancel()
         {
-            await _navigationService.NavigateBackAsync(maxDepth: 1);
+            await _navigationService.NavigateBackAsync(1);
         }
 
         private async void OnSave()
@@ -254,7 +254,7 @@ namespace GarleRex.ViewModels
                 _settingsService.SetGpsPrecision(GpsPrecision.Id);
                 // Refresh must finish before navigating back so the menu shows the saved state.
                 await GetUserDetailsAsync(); // refresh model for menu
-                await _navigationService.NavigateBackAsync(maxDepth: 1);
+                await _navigationService.NavigateBackAsync(1);
             }
             catch (Exception ex)
             {

@@ -165,7 +165,7 @@ namespace GarleRex.ViewModels
                     if (!string.IsNullOrEmpty(dto.PhoneNumber))
                     {
                         // Need verification? go ahead and redirect...
-                        await _navigationService.NavigateToAsync<PhoneNumberVerificationViewModel>(addToHistory: false);
+                        await _navigationService.NavigateToAsync<PhoneNumberVerificationViewModel>();
                         return;
                     }
                 }

@@ -69,7 +69,7 @@ namespace GarleRex.ViewModels
                 {
                     default:
                         var pageType = menuItem?.ViewModelToLoad;
-                        _ = _navigationService.NavigateToAsync(pageType, addToHistory: false);
+                        _ = _navigationService.NavigateToAsync(pageType);
                         break;
                 }
             }

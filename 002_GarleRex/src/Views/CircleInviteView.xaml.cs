@@ -1,16 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GarleRex.Contexts;
 using GarleRex.Views.Base;
-using GarleRex.Widgets;
-using DataMobile;
 using Newtonsoft.Json;
-using Valbevex.Core;
-using Valbevex.Domain.ResourceModels.Common;
-using Valbevex.Domain.Entities.Base;
-using Essential.Utils;
-using DataMobile.Controls;
-using Essential.Interface.Services;
 
 namespace GarleRex.Views
 {

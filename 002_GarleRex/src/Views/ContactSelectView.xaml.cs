@@ -1,5 +1,4 @@
 using GarleRex.Models;
-using GarleRex.Utils;
 using GarleRex.ViewModels;
 using GarleRex.Views.Base;
 using Xamarin.Forms;

@@ -1,5 +1,3 @@
-using Essential.Interfaces;
-using GarleRex.API;
 using GarleRex.Constants;
 using GarleRex.Helpers;
 using GarleRex.Services;

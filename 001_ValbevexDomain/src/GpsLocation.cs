@@ -1,0 +1,8 @@
+namespace Valbevex.Domain
+{
+    public class GpsLocation
+    {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+    }
+}

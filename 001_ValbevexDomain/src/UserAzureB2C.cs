@@ -1,0 +1,6 @@
+namespace Valbevex.Domain
+{
+    public class UserAzureB2C
+    {
+    }
+}
