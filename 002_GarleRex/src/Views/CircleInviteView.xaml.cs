@@ -9,6 +9,15 @@ namespace GarleRex.Views
 	public partial class CircleInviteView : ExtendedContentPage
 	{
         /// <summary>
+        /// Base type and all controls, bindings and commands come from CircleInviteView.xaml.
+        /// </summary>
+        public CircleInviteView()
+        {
+            // Loads the XAML tree; must run before any named element is touched.
+            InitializeComponent();
+        }
+
+        /// <summary>
         /// The optional parameter is passed unchanged to ExtendedContentPage and is null when the
         /// page opens without one.
         /// </summary>
