@@ -187,7 +187,7 @@ namespace Valbevex.Api
         /// <summary>Another user as a viewer sees them: help request and wellness check only where shared.</summary>
         public object UserView(Account u, Account viewer) => u == null ? null : new
         {
-            u.Id, u.Oid, u.Profile?.FirstName, u.Profile?.LastName, u.Profile?.ProfileImageId,
+            u.Id, u.Oid, u.Profile?.FirstName, u.Profile?.LastName, u.Profile?.Email, u.Profile?.ProfileImageId,
             HelpRequest = Shares(u, viewer, CirclePermissions.NotifyOnHelpRequest) ? u.Help : null,
             WellnessCheck = Shares(u, viewer, CirclePermissions.NotifyOnWellnessCheckOverdue) ? u.WellnessCheck : null,
             LastReportedGpsLocation = Shares(u, viewer, CirclePermissions.ShareGPS) ? u.LastGps : null,

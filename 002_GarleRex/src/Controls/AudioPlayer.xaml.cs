@@ -51,7 +51,7 @@ namespace GarleRex.Controls
 		}
 
 		public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(
-			"MediaService", typeof(bool), typeof(MediaViewer), null, propertyChanged: null);
+			nameof(IsBusy), typeof(bool), typeof(AudioPlayer), false, propertyChanged: null);
 
 		public ICommand LocalPlayCommand => new Command(this.OnPlayCommand);
 

@@ -1,4 +1,7 @@
 using System;
+using System.Windows.Input;
+using Valbevex.Domain;
+using Valbevex.Domain.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarleRex.Controls.Base;
@@ -8,7 +11,62 @@ namespace GarleRex.Controls
 {
     public partial class WellnessCheck : ExtendedContentView
     {
+        /// <summary>
+        /// Defaults to two-way binding, so a value set inside the control flows back to the bound
+        /// source. Every change to it runs UserDetailsDtoChanged.
+        /// </summary>
+        public static readonly BindableProperty UserDetailsDtoProperty =
+            BindableProperty.Create(nameof(UserDetailsDto), typeof(UserDetailsDto), typeof(WellnessCheck), null, defaultBindingMode: BindingMode.TwoWay, propertyChanged: UserDetailsDtoChanged);
+
+        /// <summary>
+        /// The command properties have no change callback. They also default to two-way binding and
+        /// stay null until bound.
+        /// </summary>
+        public static readonly BindableProperty ReportOkCommandProperty =
+            BindableProperty.Create(nameof(ReportOkCommand), typeof(ICommand), typeof(WellnessCheck), null, defaultBindingMode: BindingMode.TwoWay);
+
+        public static readonly BindableProperty CantReportCommandProperty =
+            BindableProperty.Create(nameof(CantReportCommand), typeof(ICommand), typeof(WellnessCheck), null, defaultBindingMode: BindingMode.TwoWay);
+
+        public static readonly BindableProperty ConfigureCommandProperty =
+            BindableProperty.Create(nameof(ConfigureCommand), typeof(ICommand), typeof(WellnessCheck), null, defaultBindingMode: BindingMode.TwoWay);
+
+        public static readonly BindableProperty PauseSettingsCommandProperty =
+            BindableProperty.Create(nameof(PauseSettingsCommand), typeof(ICommand), typeof(WellnessCheck), null, defaultBindingMode: BindingMode.TwoWay);
+
         public WellnessCheck() => InitializeComponent();
+
+        #region Properties
+
+        public UserDetailsDto UserDetailsDto { get => (UserDetailsDto)GetValue(UserDetailsDtoProperty); set => SetValue(UserDetailsDtoProperty, value); }
+        public ICommand ReportOkCommand { get => (ICommand)GetValue(ReportOkCommandProperty); set => SetValue(ReportOkCommandProperty, value); }
+        public ICommand CantReportCommand { get => (ICommand)GetValue(CantReportCommandProperty); set => SetValue(CantReportCommandProperty, value); }
+        public ICommand ConfigureCommand { get => (ICommand)GetValue(ConfigureCommandProperty); set => SetValue(ConfigureCommandProperty, value); }
+        public ICommand PauseSettingsCommand { get => (ICommand)GetValue(PauseSettingsCommandProperty); set => SetValue(PauseSettingsCommandProperty, value); }
+
+        /// <summary>
+        /// The state below is read at the moment the user details arrive. A check-in already
+        /// reported cannot be reported again.
+        /// </summary>
+        private UserWellnessCheck Check => UserDetailsDto?.WellnessCheck;
+        public bool HasWellnessCheck => Check != null;
+        public bool IsPaused => Check.IsPaused(DateTime.UtcNow);
+        public DateTime? CurrentReportTime => Check?.CurrentReportTime;
+        public bool IsOverdueToReport => Check.IsOverdueToReport(DateTime.UtcNow);
+        public bool CanReport => Check.CanReport(DateTime.UtcNow) && !Check.HasUserReported();
+        public bool IsConfigured => CurrentReportTime.HasValue;
+        public Color ReportColor => (Color)GetAppResource(IsOverdueToReport ? "ColorReportRed" : CanReport ? "ColorReportGreen" : "ColorReportGray");
+
+        private static void UserDetailsDtoChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var control = (WellnessCheck)bindable;
+            foreach (var name in new[] { nameof(HasWellnessCheck), nameof(IsPaused), nameof(CurrentReportTime), nameof(IsOverdueToReport), nameof(CanReport), nameof(IsConfigured), nameof(ReportColor) })
+            {
+                control.OnPropertyChanged(name);
+            }
+        }
+
+        #endregion
 
         private void InitializeComponent()
         {
@@ -93,7 +151,7 @@ namespace GarleRex.Controls
                 HorizontalOptions = LayoutOptions.CenterAndExpand
             };
             var reportTimeLabel = new Label { Style = (Style)Resources["WellnessCheckDetailsStyle"] };
-            var reportTimeBinding = BindToThis("CurrentReporTime", (IValueConverter)GetAppResource("UtcDateToStringConverter"));
+            var reportTimeBinding = BindToThis("CurrentReportTime", (IValueConverter)GetAppResource("UtcDateToStringConverter"));
             reportTimeBinding.TargetNullValue = Translate("NotConfigured");
             reportTimeLabel.SetBinding(Label.TextProperty, reportTimeBinding);
             reportTimeLayout.Children.Add(reportTimeLabel);

@@ -53,7 +53,8 @@ namespace GarleRex.Services
             // WasDisposed guards the unsubscribe.
             if (!WasDisposed)
             {
-                MessagingCenter.Unsubscribe<SelectMediaSourceViewModel, int>(this, "SelectMediaSource");
+                MessagingCenter.Unsubscribe<SelectMediaSourceViewModel, MediaSourceDetails>(this, "SelectMediaSource");
+                WasDisposed = true;
             }
         }
 

@@ -183,7 +183,7 @@ namespace GarleRex.ViewModels
 
         protected override void AddValidations()
         {
-            PauseDurationInHoursValidatable.Validations.Add(new IntIsWithinRangeRule(0, 1400)
+            PauseDurationInHoursValidatable.Validations.Add(new IntIsWithinRangeRule(0, 8760)
             {
                 ValidationMessage = string.Format(AppResources.RangeValidation, 0, 8760)
             });

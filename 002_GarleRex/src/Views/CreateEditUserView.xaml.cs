@@ -14,5 +14,9 @@ namespace GarleRex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateEditUserView : ExtendedContentPage
     {
+        public CreateEditUserView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace GarleRex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhoneNumberVerificationCodeView : ExtendedContentPage
     {
-        public PhoneNumberVerificationCodeView ()
+        public PhoneNumberVerificationCodeView (object param = null) : base(param)
 		{
 			// Builds the XAML controls; bindings stay empty until BindingContext is assigned.
 			InitializeComponent ();

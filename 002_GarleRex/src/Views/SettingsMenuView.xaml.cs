@@ -1,0 +1,14 @@
+using GarleRex.Views.Base;
+using Xamarin.Forms.Xaml;
+
+namespace GarleRex.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsMenuView : ExtendedContentPage
+    {
+        public SettingsMenuView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using GarleRex.Boostrap;
+using GarleRex.Controls;
+using GarleRex.Platform;
+using GarleRex.Resources;
+using GarleRex.Services;
+using GarleRex.ViewModels;
+using GarleRex.Views;
+using Tsunami.Essentials.Xamarin;
+using Tsunami.Essentials.Xamarin.Enums;
+using Valbevex.Api;
+using Valbevex.Domain;
+using Valbevex.Domain.Models;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GarleRex.Tests
+{
+    public class HomeTests
+    {
+        static WellnessCheck FindWellnessCheck(Element element) => element as WellnessCheck
+            ?? ((IElementController)element).LogicalChildren.Select(FindWellnessCheck).FirstOrDefault(w => w != null);
+
+        [Fact]
+        public async Task ReportOk_ReportsTheCheckInAndTheControlStopsOfferingIt()
+        {
+            await using var phone = await Phone.StartAsync("wes@example.com");
+            var oid = await phone.SignInAsync("wes@example.com", "Wes");
+            var home = await phone.ViewModelAsync<UserStatusViewModel>();
+            var due = DateTime.UtcNow.AddMinutes(30);
+            await Phone.OnMainAsync(async () =>
+            {
+                await AppContainer.Resolve<IValbevexApiClientService>().GetClient().UpdateUserWellnessCheckSettingsAsync(oid, "en-US",
+                    new UserWellnessCheckSettingsDto { SelectedDays = (int)Days.SevenDays, CheckTime1 = new TimeSpan(due.Hour, due.Minute, 0), AlternateCheckTime1 = new TimeSpan(due.Hour, due.Minute, 0), TimeZoneId = "UTC" });
+                await home.GetUserDetailsAsync();
+            });
+            var control = await PhonePlatform.InvokeAsync(() => FindWellnessCheck(phone.CurrentPage));
+            await Phone.WaitAsync(() => control.CanReport);
+            Assert.True(control.HasWellnessCheck && control.IsConfigured && !control.IsOverdueToReport);
+
+            await Phone.TapAsync(control.ReportOkCommand);
+            await Phone.WaitAsync(() => !control.CanReport);
+            var check = phone.Api.Store.Find(oid).WellnessCheck;
+            Assert.True(check.HasUserReported());
+            Assert.Equal(check.CurrentReportTime, control.CurrentReportTime);
+            Assert.Equal(UserLogCategory.WellnessCheckReportOK, phone.Api.Store.Find(oid).Logs.Last().Category);
+        }
+
+        [Fact]
+        public async Task ActivityTimer_StartedShowsOnHomeThenExtendsAndEnds()
+        {
+            await using var phone = await Phone.StartAsync();
+            var oid = await phone.SignInAsync("tim@example.com", "Tim");
+            var home = await phone.ViewModelAsync<UserStatusViewModel>();
+            await Phone.OnMainAsync(() => AppContainer.Resolve<INavigationService>().NavigateToAsync<ActivityViewModel>());
+            var start = await phone.ViewModelAsync<ActivityViewModel>();
+            await PhonePlatform.InvokeAsync(() => start.Name = "Walk");
+            await Phone.TapAsync(start.StartCommand);
+            await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView && home.HasActivityTimer);
+            var timer = phone.Api.Store.Find(oid).Timer;
+            Assert.Equal(("Walk", timer.EndTime), (home.ActivityTimer.Name, home.ActivityTimer.EndTime));
+
+            await PhonePlatform.InvokeAsync(() => home.ExtendMinutesValidatable.Value = "1441");
+            var refused = Phone.TapAsync(home.ExtendActivityTimerCommand);
+            Assert.Equal($"{AppResources.ReviewForm}.", (await Phone.AnswerAsync(true)).Message);
+            await refused;
+            var end = timer.EndTime;
+            await PhonePlatform.InvokeAsync(() => home.ExtendMinutesValidatable.Value = "15");
+            await Phone.TapAsync(home.ExtendActivityTimerCommand);
+            Assert.Equal(end.AddMinutes(15), timer.EndTime);
+            await Phone.WaitAsync(() => home.ActivityTimer.EndTime == timer.EndTime);
+
+            await Phone.TapAsync(home.EndActivityTimerCommand);
+            await Phone.WaitAsync(() => !home.HasActivityTimer);
+            Assert.Null(phone.Api.Store.Find(oid).Timer);
+            Assert.Equal(UserLogCategory.ActivityEnded, phone.Api.Store.Find(oid).Logs.Last().Category);
+        }
+
+        [Fact]
+        public async Task HelpRequest_CancelledBeforeZeroThenSentFromTheButtonAndEnded()
+        {
+            await using var phone = await Phone.StartAsync();
+            var oid = await phone.SignInAsync("ann@example.com", "Ann");
+            var bob = phone.Api.Store.SignIn(new Identity(Guid.NewGuid(), ["bob@example.com"], "Bob Helper", "local"));
+            bob.Profile = new UserDto { FirstName = "Bob", LastName = "Helper" };
+            phone.Api.Store.Circle.Add(new CircleLink { Id = Guid.NewGuid(), OwnerOid = oid, MemberOid = bob.Oid, Permissions = (int)CirclePermissions.NotifyOnHelpRequest, Status = CircleStatus.Accepted });
+            var home = await phone.ViewModelAsync<UserStatusViewModel>();
+
+            // Phone.WaitAsync waits for the countdown, so this part polls by hand.
+            await PhonePlatform.InvokeAsync(() => home.RequestHelpCommand.Execute(null));
+            RequestHelpViewModel counting = null;
+            while ((counting = phone.CurrentPage.BindingContext as RequestHelpViewModel)?.Countdown == null)
+                await Task.Delay(20);
+            await PhonePlatform.InvokeAsync(() => counting.CancelCommand.Execute(null));
+            await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView);
+            Assert.Null(phone.Api.Store.Find(oid).Help);
+
+            var bluetooth = await PhonePlatform.InvokeAsync(() => AppContainer.Resolve<IBluetoothService>());
+            var button = BluetoothDevices.SwitchOnButton("Panic");
+            await bluetooth.StartScanningAsync();
+            await bluetooth.ConnectBLDeviceAsync(BluetoothDevices.DiscoveredDevices.First(d => d.BluetoothDevice == button));
+            await bluetooth.StopScanningAsync();
+            Assert.True(button.Click());
+            var help = await phone.ViewModelAsync<RequestHelpViewModel>();
+            await Phone.WaitAsync(() => help.Names == "Bob Helper");
+            Assert.Equal((AppResources.HelpRequestSent, ""), (help.Message, help.Countdown));
+            Assert.Equal(["Bob Helper"], phone.Api.Store.Find(oid).Help.NotifiedMembers);
+
+            await Phone.TapAsync(help.CancelCommand);
+            await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView);
+            Assert.Null(phone.Api.Store.Find(oid).Help);
+            Assert.Contains(AlertBehaviour.SoundEnd, button.Alerts);
+            await bluetooth.DisconnectBLDeviceAsync(BluetoothDevices.KnownDevices.First(d => d.BluetoothDevice == button));
+        }
+
+        [Fact]
+        public async Task WellnessCheckControl_FollowsPauseOverdueAndReportWindowRules()
+        {
+            await using var phone = await Phone.StartAsync();
+            var now = DateTime.UtcNow;
+            var control = await PhonePlatform.InvokeAsync(() => new WellnessCheck());
+            async Task<(bool has, bool paused, bool configured, bool overdue, bool canReport, string color)> Show(UserWellnessCheck check)
+            {
+                await PhonePlatform.InvokeAsync(() => control.UserDetailsDto = new UserDetailsDto { WellnessCheck = check });
+                var color = new[] { "Red", "Green", "Gray" }.First(c => control.ReportColor == (Color)Application.Current.Resources[$"ColorReport{c}"]);
+                return (control.HasWellnessCheck, control.IsPaused, control.IsConfigured, control.IsOverdueToReport, control.CanReport, color);
+            }
+
+            Assert.Equal((false, false, false, false, false, "Gray"), await Show(null));
+            Assert.Equal((true, false, false, false, false, "Gray"), await Show(new UserWellnessCheck()));
+            // The report window opens 3 hours before the check-in and closes 1 hour after it.
+            Assert.Equal((true, false, true, false, false, "Gray"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(4) }));
+            Assert.Equal((true, false, true, false, true, "Green"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2) }));
+            Assert.Equal((true, false, true, false, false, "Gray"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2), LastReportTime = now }));
+            Assert.Equal((true, false, true, true, true, "Red"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(-2) }));
+            Assert.Equal((true, false, true, true, false, "Red"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2), OverdueReportTime = now.AddMinutes(-1), LastReportTime = now }));
+            // A pause of 0 hours lasts until cleared; one that has not started or has ended does not count.
+            Assert.True((await Show(new UserWellnessCheck { PauseStartTime = now.AddDays(-9), PauseDurationInHours = 0 })).paused);
+            Assert.True((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(-1), PauseDurationInHours = 2 })).paused);
+            Assert.False((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(-3), PauseDurationInHours = 2 })).paused);
+            Assert.False((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(1), PauseDurationInHours = 0 })).paused);
+        }
+    }
+}
