@@ -5,7 +5,8 @@
 //   tap N | type N text | pick N i | toggle N | back | menu | tab N | ok | cancel | show | wait S | quit
 //   device: signin EMAIL NAME... | offline | online | location LAT LON | photo FILE | contacts FILE
 //           button add NAME | button click|longpress|drop|return | store VERSION
-// Options: --api URL (the API base URL; default from App.config), --prefs FILE (this phone's storage).
+// Options: --api URL (the API base URL; default from App.config), --prefs FILE (this phone's storage),
+// --offline (the phone starts without a network).
 using System.Collections;
 using Acr.UserDialogs;
 using GarleRex;
@@ -16,10 +17,11 @@ using GarleRex.Views;
 using Xamarin.Forms;
 using Essentials = Xamarin.Essentials;
 
-for (int i = 0; i + 1 < args.Length; i += 2)
+for (int i = 0; i < args.Length; i++)
 {
-    if (args[i] == "--api") PCLAppConfig.ConfigurationManager.AppSettings["ApiBaseUrl"] = args[i + 1];
-    if (args[i] == "--prefs") Essentials.Preferences.FilePath = Path.GetFullPath(args[i + 1]);
+    if (args[i] == "--api") PCLAppConfig.ConfigurationManager.AppSettings["ApiBaseUrl"] = args[++i];
+    else if (args[i] == "--prefs") Essentials.Preferences.FilePath = Path.GetFullPath(args[++i]);
+    else if (args[i] == "--offline") Essentials.Connectivity.SetNetworkAccess(Essentials.NetworkAccess.None);
 }
 
 PhonePlatform.Start();
@@ -145,13 +147,17 @@ class Screen
                 if (button.IsEnabled) Add(output, $"[{button.Text}]", () => { ((IButtonController)button).SendClicked(); return Task.CompletedTask; });
                 else Add(output, $"[{button.Text}] (disabled)");
                 return;
+            case Image image when image.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } imageTap:
+                Add(output, $"<{(image.Source as FileImageSource)?.File}>", () => { imageTap.SendTapped(image); return Task.CompletedTask; }); return;
+            case ImageButton imageButton: Add(output, $"[{(imageButton.Source as FileImageSource)?.File}]", () => { ((IButtonController)imageButton).SendClicked(); return Task.CompletedTask; }); return;
             case Entry entry: Add(output, $"entry {entry.Placeholder}: {entry.Text}", type: t => entry.Text = t); return;
             case Editor editor: Add(output, $"editor: {editor.Text}", type: t => editor.Text = t); return;
             case Switch sw: Add(output, $"switch: {(sw.IsToggled ? "on" : "off")}", () => { sw.IsToggled = !sw.IsToggled; return Task.CompletedTask; }); return;
             case CheckBox cb: Add(output, $"checkbox: {(cb.IsChecked ? "on" : "off")}", () => { cb.IsChecked = !cb.IsChecked; return Task.CompletedTask; }); return;
             case Picker picker:
                 var options = picker.Items.Count > 0 ? picker.Items.Cast<object>() : (picker.ItemsSource ?? new object[0]).Cast<object>().Select(o => picker.ItemDisplayBinding == null ? o : Display(o, picker.ItemDisplayBinding));
-                Add(output, $"picker {picker.Title}: {picker.SelectedItem ?? "-"}  options: {string.Join(" | ", options.Select((o, i) => $"{i}={o}"))}", type: t => picker.SelectedIndex = int.Parse(t));
+                var selected = picker.SelectedItem == null ? "-" : picker.ItemDisplayBinding == null ? picker.SelectedItem : Display(picker.SelectedItem, picker.ItemDisplayBinding);
+                Add(output, $"picker {picker.Title}: {selected}  options: {string.Join(" | ", options.Select((o, i) => $"{i}={o}"))}", type: t => picker.SelectedIndex = int.Parse(t));
                 return;
             case DatePicker dp: Add(output, $"date: {dp.Date:yyyy-MM-dd}", type: t => dp.Date = DateTime.Parse(t)); return;
             case TimePicker tp: Add(output, $"time: {tp.Time:hh\\:mm}", type: t => tp.Time = TimeSpan.Parse(t)); return;

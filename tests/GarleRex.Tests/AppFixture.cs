@@ -33,6 +33,10 @@ namespace GarleRex.Tests
             Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
             Xamarin.Essentials.Geolocation.Position = new Xamarin.Essentials.Location(45.5, -73.6);
             TokenRefreshHandler.ClearCachedToken();
+            var appId = PCLAppConfig.ConfigurationManager.AppSettings["AzureAdB2C_ApplicationID"];
+            var tokenCache = PublicClientApplicationBuilder.Create(appId).WithB2CAuthority("https://b2c.example/tfp/x/").WithRedirectUri($"msal{appId}://auth").Build();
+            foreach (var account in await tokenCache.GetAccountsAsync())
+                await tokenCache.RemoveAsync(account);
             var phone = new Phone { Api = await ValbevexApiServer.StartAsync(0, ["--ProEmails", string.Join(",", proEmails)]) };
             PCLAppConfig.ConfigurationManager.AppSettings["ApiBaseUrl"] = phone.Api.BaseUrl;
             phone.App = await PhonePlatform.InvokeAsync(() => new App());

@@ -37,6 +37,7 @@ namespace GarleRex.Tests
         static async Task<CircleItemViewModel> OpenAsync(Phone phone, string fullName)
         {
             var circle = await MyCircleAsync(phone);
+            await Phone.TapAsync(circle.RefreshCommand);
             await Phone.WaitAsync(() => circle.CircleItems.Any(i => i.FullName == fullName));
             await Phone.TapAsync(circle.ItemTappedCommand, new ItemTappedEventArgs(null, circle.CircleItems.First(i => i.FullName == fullName)));
             var item = await phone.ViewModelAsync<CircleItemViewModel>();

@@ -121,7 +121,7 @@ namespace GarleRex.Tests
             await Phone.TapAsync(verify.RetryCommand);
             Assert.StartsWith("The email address val@work.example.com has not been verified.", (await Phone.AnswerAsync(true)).Message);
             await Phone.TapAsync(verify.ResendEmailCommand);
-            Assert.Equal("Verification email sent", Acr.UserDialogs.DialogHost.LastToast);
+            await Phone.WaitAsync(() => Acr.UserDialogs.DialogHost.LastToast == "Verification email sent");
 
             var account = phone.Api.Store.Accounts.Values.Single();
             using (var http = new HttpClient())

@@ -104,6 +104,8 @@ namespace GarleRex.Boostrap
             builder.RegisterInstance(mapper).AsImplementedInterfaces().SingleInstance();
 
             _container = builder.Build();
+            // A scope of an earlier container would keep handing out that container's services.
+            _currentScope = null;
         }
 
         public static object Resolve(Type typeName)
