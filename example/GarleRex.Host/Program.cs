@@ -6,7 +6,7 @@
 //   device: signin EMAIL NAME... | offline | online | location LAT LON | photo FILE | contacts FILE
 //           button add NAME | button click|longpress|drop|return | store VERSION
 // Options: --api URL (the API base URL; default from App.config), --prefs FILE (this phone's storage),
-// --offline (the phone starts without a network).
+// --offline (the phone starts without a network), --bluetooth (this build has FeatureFlags.BluetoothFeatures on).
 using System.Collections;
 using Acr.UserDialogs;
 using GarleRex;
@@ -22,6 +22,7 @@ for (int i = 0; i < args.Length; i++)
     if (args[i] == "--api") PCLAppConfig.ConfigurationManager.AppSettings["ApiBaseUrl"] = args[++i];
     else if (args[i] == "--prefs") Essentials.Preferences.FilePath = Path.GetFullPath(args[++i]);
     else if (args[i] == "--offline") Essentials.Connectivity.SetNetworkAccess(Essentials.NetworkAccess.None);
+    else if (args[i] == "--bluetooth") Valbevex.Domain.Constants.FeatureFlags.BluetoothFeatures = true;
 }
 
 PhonePlatform.Start();
@@ -138,7 +139,7 @@ class Screen
         {
             case null: return;
             case Label label when !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()):
-                var tap = label.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                var tap = label.GestureRecognizers.Concat(label.FormattedText?.Spans.SelectMany(span => span.GestureRecognizers) ?? []).OfType<TapGestureRecognizer>().FirstOrDefault();
                 var labelText = label.Text ?? label.FormattedText.ToString();
                 if (tap == null) Add(output, labelText);
                 else Add(output, $"<{labelText}>", () => { tap.Command?.Execute(tap.CommandParameter); return Task.CompletedTask; });
@@ -176,7 +177,8 @@ class Screen
     static object Display(object item, BindingBase binding)
     {
         var probe = new Label { BindingContext = item };
-        probe.SetBinding(Label.TextProperty, binding);
+        // A Binding instance can be applied once only, so each probe gets a copy.
+        probe.SetBinding(Label.TextProperty, binding is Binding b ? new Binding(b.Path, b.Mode, b.Converter, b.ConverterParameter, b.StringFormat) : binding);
         return probe.Text;
     }
 

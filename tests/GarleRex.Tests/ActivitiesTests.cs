@@ -29,6 +29,7 @@ namespace GarleRex.Tests
             await using var phone = await Phone.StartAsync();
             var oid = await phone.SignInAsync("hal@example.com", "Hal");
             var list = await OpenActivitiesTabAsync(phone);
+            await Phone.WaitAsync(() => list.HasUserData);
             Assert.Empty(list.Activities);
 
             await Phone.TapAsync(list.AddActivityCommand);
@@ -59,26 +60,31 @@ namespace GarleRex.Tests
         }
 
         [Fact]
-        public async Task Delete_AsksFirstThenRemovesTheActivityFromListAndServer()
+        public async Task Delete_FromListAfterConfirmAndFromTheActivityPage_RemovesItFromListAndServer()
         {
             await using var phone = await Phone.StartAsync();
             var oid = await phone.SignInAsync("dee@example.com", "Dee");
             var account = phone.Api.Store.Find(oid);
-            account.Activities.Add(new Activity { Id = 1, Name = "Hike", Duration = 90, HighRisk = true });
+            account.Activities.AddRange([new Activity { Id = 1, Name = "Hike", Duration = 90, HighRisk = true }, new Activity { Id = 2, Name = "Swim", Duration = 30 }]);
             var list = await OpenActivitiesTabAsync(phone);
             await Phone.TapAsync(list.RefreshCommand);
-            await Phone.WaitAsync(() => list.Activities.Count == 1 && !list.IsRefreshing);
+            await Phone.WaitAsync(() => list.Activities.Count == 2 && !list.IsRefreshing);
 
-            var delete = Phone.TapAsync(list.DeleteCommand, list.Activities[0]);
+            await Phone.TapAsync(list.DeleteCommand, list.Activities[0]);
             await Phone.AnswerAsync(false);
-            await delete;
-            Assert.Single(list.Activities);
-            Assert.Single(account.Activities);
-
-            delete = Phone.TapAsync(list.DeleteCommand, list.Activities[0]);
+            Assert.Equal(2, list.Activities.Count);
+            await Phone.TapAsync(list.DeleteCommand, list.Activities[0]);
             Assert.Equal("Delete this activity?", (await Phone.AnswerAsync(true)).Message);
-            await delete;
-            await Phone.WaitAsync(() => list.Activities.Count == 0);
+            await Phone.WaitAsync(() => list.Activities.Count == 1);
+            Assert.Equal("Swim", Assert.Single(account.Activities).Name);
+
+            await Phone.TapAsync(list.ItemTappedCommand, new ItemTappedEventArgs(null, list.Activities[0], 0));
+            await phone.ViewModelAsync<ActivityViewModel>();
+            var delete = await PhonePlatform.InvokeAsync(() => phone.CurrentPage.ToolbarItems.Single());
+            await Phone.WaitAsync(() => delete.IsEnabled);
+            await PhonePlatform.InvokeAsync(() => ((IMenuItemController)delete).Activate());
+            await Phone.AnswerAsync(true);
+            await Phone.WaitAsync(() => phone.CurrentPage is ActivitiesView && list.Activities.Count == 0);
             Assert.Empty(account.Activities);
         }
     }

@@ -127,6 +127,8 @@ namespace GarleRex.Tests
         {
             while (Acr.UserDialogs.DialogHost.Answer(false)) { }
             await OnMainAsync(() => NavigationService.DisposePageAsync(Application.Current.MainPage));
+            // A singleton listening for the photo source page; the next phone's pick must reach only its own.
+            await AppContainer.Resolve<IMediaViewerService>().DisposeAsync();
             await PhonePlatform.WaitIdleAsync();
             await Api.DisposeAsync();
         }

@@ -36,7 +36,8 @@ namespace GarleRex.Tests
                     new UserWellnessCheckSettingsDto { SelectedDays = (int)Days.SevenDays, CheckTime1 = new TimeSpan(due.Hour, due.Minute, 0), AlternateCheckTime1 = new TimeSpan(due.Hour, due.Minute, 0), TimeZoneId = "UTC" });
                 await home.GetUserDetailsAsync();
             });
-            var control = await PhonePlatform.InvokeAsync(() => FindWellnessCheck(phone.CurrentPage));
+            var page = phone.CurrentPage;
+            var control = await PhonePlatform.InvokeAsync(() => FindWellnessCheck(page));
             await Phone.WaitAsync(() => control.CanReport);
             Assert.True(control.HasWellnessCheck && control.IsConfigured && !control.IsOverdueToReport);
 
@@ -69,8 +70,8 @@ namespace GarleRex.Tests
             var end = timer.EndTime;
             await PhonePlatform.InvokeAsync(() => home.ExtendMinutesValidatable.Value = "15");
             await Phone.TapAsync(home.ExtendActivityTimerCommand);
+            await Phone.WaitAsync(() => home.ActivityTimer.EndTime == end.AddMinutes(15));
             Assert.Equal(end.AddMinutes(15), timer.EndTime);
-            await Phone.WaitAsync(() => home.ActivityTimer.EndTime == timer.EndTime);
 
             await Phone.TapAsync(home.EndActivityTimerCommand);
             await Phone.WaitAsync(() => !home.HasActivityTimer);

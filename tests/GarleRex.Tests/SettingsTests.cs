@@ -25,7 +25,7 @@ namespace GarleRex.Tests
             {
                 var menu = await PhonePlatform.InvokeAsync(() => (MenuViewModel)((MasterDetailView)Application.Current.MainPage).Flyout.BindingContext);
                 await Phone.WaitAsync(() => menu.MenuItems.Any(m => m.MenuItemType == MenuItemType.Settings));
-                await Phone.TapAsync(menu.MenuItemTappedCommand, new ItemTappedEventArgs(null, menu.MenuItems.First(m => m.MenuItemType == MenuItemType.Settings)));
+                await Phone.TapAsync(menu.MenuItemTappedCommand, new ItemTappedEventArgs(null, menu.MenuItems.First(m => m.MenuItemType == MenuItemType.Settings), 0));
             }
             var settings = await phone.ViewModelAsync<SettingsMenuViewModel>();
             await Phone.WaitAsync(() => settings.SettingsMenuItems.Count > 1);
@@ -36,7 +36,7 @@ namespace GarleRex.Tests
         {
             var settings = await SettingsMenuAsync(phone);
             await Phone.WaitAsync(() => settings.SettingsMenuItems.Any(m => m.MenuItemType == type));
-            await Phone.TapAsync(settings.MenuItemTappedCommand, new ItemTappedEventArgs(null, settings.SettingsMenuItems.First(m => m.MenuItemType == type)));
+            await Phone.TapAsync(settings.MenuItemTappedCommand, new ItemTappedEventArgs(null, settings.SettingsMenuItems.First(m => m.MenuItemType == type), 0));
             return await phone.ViewModelAsync<T>();
         }
 
@@ -167,7 +167,8 @@ namespace GarleRex.Tests
             Assert.False(account.Ivr.IsVerified);
 
             await Phone.TapAsync(code.ResendCommand);
-            await Phone.WaitAsync(() => account.PhoneCode != sent);
+            await Phone.WaitAsync(() => account.PhoneCode != sent && !code.IsBusy);
+            await PhonePlatform.WaitIdleAsync();
             await PhonePlatform.InvokeAsync(() => code.VerificationCodeValidatable.Value = account.PhoneCode);
             await SaveAndBackAsync(phone, code.VerifyCommand);
             Assert.True(account.Ivr.IsVerified);

@@ -116,6 +116,8 @@ namespace GarleRex.ViewModels
                 IsBusy = true;
 
                 ActivitiesDto activitiesDto = await ValbevexApiClient.GetActivitiesAsync(App.UserOid, CultureInfo.CurrentCulture.ToString());
+                // Only a user with a profile gets activities; this tab may be built after the user details were sent.
+                HasUserData = true;
 
                 // Mapping fills Activities, a bound collection, so it runs on the main thread.
                 Device.BeginInvokeOnMainThread(() => _mapper.Map(activitiesDto, this));

@@ -77,7 +77,7 @@ namespace GarleRex.ViewModels
         public bool ExistingActivity
         {
             get => _existingActivity;
-            set => SetProperty(ref _existingActivity, value);
+            set => SetProperty(ref _existingActivity, value, onChanged: () => OnPropertyChanged(nameof(DeleteActivityCommand)));
         }
 
         public string Name

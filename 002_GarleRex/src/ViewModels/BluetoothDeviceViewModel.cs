@@ -75,6 +75,9 @@ namespace GarleRex.ViewModels
 
             IsBusy = true;
             var result = await _bluetoothService.DisconnectBLDeviceAsync(BluetoothDeviceMetadata);
+            // The app keeps the connection status; a forgotten device is no longer connected.
+            if (!result.HasError)
+                BluetoothDeviceMetadata.ConnectionStatus = false;
             IsBusy = false;
             RaiseDeviceChanged();
 
