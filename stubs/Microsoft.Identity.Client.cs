@@ -7,8 +7,8 @@
 //                                 (cancelled on the page), or any other exception the page or the network may cause.
 //   SignInPage.ExpireSessions()   the service ends every session: silent sign-in then fails with AADB2C90080.
 //   SignInPage.LastAuthority      the authority (ending in the B2C policy) of the latest interactive sign-in.
-// Accounts and tokens stay in memory per client id for the whole process, as the phone's token cache outlives the
-// app. Tokens are unsigned JWTs ({"alg":"none","typ":"JWT"}) valid for an hour; silent sign-in renews them when
+// Accounts stay per client id in the phone's storage (the Preferences stand-in), as the phone's token cache outlives
+// the app. Tokens are unsigned JWTs ({"alg":"none","typ":"JWT"}) valid for an hour; silent sign-in renews them when
 // less than five minutes are left. The oid claim is the MD5 hash of the lowercase e-mail read as a Guid.
 using System;
 using System.Buffers.Text;
@@ -155,13 +155,25 @@ namespace Microsoft.Identity.Client
             (_clientId, Authority) = (clientId, authority);
             lock (_caches)
                 if (!_caches.TryGetValue(clientId, out _cache))
-                    _caches[clientId] = _cache = new List<Account>();
+                    _caches[clientId] = _cache = Load(clientId);
         }
+
+        // The phone's token cache outlives the app: the accounts are kept in the phone's storage.
+        static string CacheKey(string clientId) => "msal.accounts." + clientId;
+
+        static List<Account> Load(string clientId) =>
+            (Xamarin.Essentials.Preferences.Get(CacheKey(clientId), null)?.Split('\n', StringSplitOptions.RemoveEmptyEntries) ?? [])
+                .Select(line => line.Split('\t'))
+                .Select(f => new Account { Username = f[0], Oid = Guid.Parse(f[1]), Name = f[2], Idp = f[3], Authority = f[4] })
+                .ToList();
+
+        void Save() => Xamarin.Essentials.Preferences.Set(CacheKey(_clientId),
+            string.Join("\n", _cache.Select(a => string.Join("\t", a.Username, a.Oid, a.Name, a.Idp, a.Authority))));
 
         public Task<IEnumerable<IAccount>> GetAccountsAsync() { lock (_cache) return Task.FromResult<IEnumerable<IAccount>>(_cache.ToList()); }
         public AcquireTokenInteractiveParameterBuilder AcquireTokenInteractive(IEnumerable<string> scopes) => new(this, scopes.ToArray());
         public AcquireTokenSilentParameterBuilder AcquireTokenSilent(IEnumerable<string> scopes, IAccount account) => new(this, scopes.ToArray(), account);
-        public Task RemoveAsync(IAccount account) { lock (_cache) _cache.Remove(account as Account); return Task.CompletedTask; }
+        public Task RemoveAsync(IAccount account) { lock (_cache) { _cache.Remove(account as Account); Save(); } return Task.CompletedTask; }
 
         internal static Task<T> Run<T>(Func<T> work)
         {
@@ -190,6 +202,7 @@ namespace Microsoft.Identity.Client
                 if (account == null)
                     _cache.Add(account = new Account { Username = email, Oid = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(email.ToLowerInvariant()))) });
                 (account.Name, account.Idp, account.Authority, account.SessionExpired) = (SignInPage.Name ?? email, SignInPage.Idp, authority, false);
+                Save();
                 return account.Result = Mint(account, scopes);
             }
         }
@@ -202,7 +215,7 @@ namespace Microsoft.Identity.Client
                     throw new MsalUiRequiredException(account == null ? "user_null" : "no_tokens_found", "No signed-in account matches; sign in interactively.");
                 if (cached.SessionExpired)
                     throw new MsalUiRequiredException("invalid_grant", "AADB2C90080: The provided grant has expired. Please re-authenticate and try again.");
-                return cached.Result.ExpiresOn > DateTimeOffset.UtcNow.AddMinutes(5) ? cached.Result : cached.Result = Mint(cached, scopes);
+                return cached.Result?.ExpiresOn > DateTimeOffset.UtcNow.AddMinutes(5) ? cached.Result : cached.Result = Mint(cached, scopes);
             }
         }
 

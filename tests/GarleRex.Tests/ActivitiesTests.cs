@@ -80,7 +80,8 @@ namespace GarleRex.Tests
 
             await Phone.TapAsync(list.ItemTappedCommand, new ItemTappedEventArgs(null, list.Activities[0], 0));
             await phone.ViewModelAsync<ActivityViewModel>();
-            var delete = await PhonePlatform.InvokeAsync(() => phone.CurrentPage.ToolbarItems.Single());
+            var page = phone.CurrentPage;
+            var delete = await PhonePlatform.InvokeAsync(() => page.ToolbarItems.Single());
             await Phone.WaitAsync(() => delete.IsEnabled);
             await PhonePlatform.InvokeAsync(() => ((IMenuItemController)delete).Activate());
             await Phone.AnswerAsync(true);
