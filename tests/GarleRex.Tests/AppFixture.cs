@@ -74,13 +74,15 @@ namespace GarleRex.Tests
         }
 
         /// <summary>The page on top: a modal, else the selected tab's top page, else the main page.</summary>
-        public Page CurrentPage => PhonePlatform.InvokeAsync(() =>
+        public Page CurrentPage => PhonePlatform.IsMainThread ? TopPage() : PhonePlatform.InvokeAsync(TopPage).Result;
+
+        static Page TopPage()
         {
             var main = Application.Current.MainPage;
             if (main.Navigation.ModalStack.Count > 0) return main.Navigation.ModalStack.Last();
             if (main is MasterDetailView md && md.TabbedView.CurrentPage is NavigationPage nav) return nav.CurrentPage;
             return main;
-        }).Result;
+        }
 
         /// <summary>The view model of the page on top, once it has one of that type.</summary>
         public async Task<T> ViewModelAsync<T>() where T : class
@@ -101,11 +103,11 @@ namespace GarleRex.Tests
             await PhonePlatform.WaitIdleAsync();
         }
 
-        /// <summary>Waits until the condition holds, letting the main thread and the background work run.</summary>
+        /// <summary>Waits until the condition holds (read on the main thread, where bound state changes), letting the background work run.</summary>
         public static async Task WaitAsync(Func<bool> condition, int seconds = 15)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition())
+            while (!await PhonePlatform.InvokeAsync(condition))
             {
                 if (DateTime.UtcNow > end) throw new TimeoutException("The expected state was not reached.");
                 await Task.Delay(20);
