@@ -1,8 +1,6 @@
 using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Valbevex.Domain;
-using Valbevex.Domain.Errors;
 using Valbevex.Domain.Helpers;
 using Xamarin.Forms;
 
@@ -166,39 +163,7 @@ namespace GarleRex.ViewModels
             if (!await view.CheckConnectivityAsync(true))
                 return false;
 
-            var properties = new Dictionary<string, string> { { "Category", view.GetType().Name }, { "Type", type }, { "Message", AppResources.ErrorCircleAction } };
-            try
-            {
-                view.IsBusy = true;
-                await call(CultureInfo.CurrentCulture.ToString());
-                await view.GetUserDetailsAsync();
-                return true;
-            }
-            catch (ApiException<JsonError> apiException) when (apiException.StatusCode == 409)
-            {
-                // User message in validation JSON:
-                await view.DialogService.ShowDialogAsync(apiException.Result.Error.Message);
-            }
-            catch (ApiException apiException)
-            {
-                properties["Message"] += " " + apiException.Message;
-                if (apiException.StatusCode == 401)
-                    Analytics.TrackEvent(type + " Unauthorized", properties);
-                else
-                    Crashes.TrackError(apiException, properties);
-                await view.DialogService.ShowDialogAsync(AppResources.ErrorCircleAction);
-            }
-            catch (Exception ex)
-            {
-                properties["Message"] += " " + ex.Message;
-                Crashes.TrackError(ex, properties);
-                await view.DialogService.ShowDialogAsync(AppResources.ErrorCircleAction);
-            }
-            finally
-            {
-                view.IsBusy = false;
-            }
-            return false;
+            return await view.CallAndRefreshUserDetailsAsync(type, AppResources.ErrorCircleAction, () => call(CultureInfo.CurrentCulture.ToString()));
         }
         #endregion Public methods
 

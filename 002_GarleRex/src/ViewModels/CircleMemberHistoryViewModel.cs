@@ -1,19 +1,16 @@
 using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Valbevex.Domain;
 using Valbevex.Domain.Errors;
 using Valbevex.Domain.Helpers;
-using Valbevex.Domain.Parameters;
 using Xamarin.Forms;
 
 namespace GarleRex.ViewModels
@@ -107,16 +104,7 @@ namespace GarleRex.ViewModels
 
             try
             {
-                var logs = new List<UserLog>();
-                var paging = new PagingParameter { PageSize = PagingParameter.MaxPageSize };
-                PagedCollectionOfUserLog page;
-                do
-                {
-                    page = await ValbevexApiClient.GetUserLogsAsync(_memberOfCircle.User.Oid, CultureInfo.CurrentCulture.ToString(), new GetUserLogsParameter { PagingParameter = paging });
-                    logs.AddRange(page.Items);
-                    paging.PageNumber++;
-                }
-                while (page.PageNumber < page.TotalPages);
+                var logs = await MyHistoryViewModel.GetAllUserLogsAsync(this, _memberOfCircle.User.Oid);
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -130,18 +118,9 @@ namespace GarleRex.ViewModels
                 // The member stopped sharing since the circle was read.
                 NoPermissionToSeeHistory = true;
             }
-            catch (ApiException ex)
-            {
-                var properties = new Dictionary<string, string> { { "Category", nameof(CircleMemberHistoryViewModel) }, { "Type", nameof(LoadUserLogsAsync) }, { "Message", $"{AppResources.ErrorGettingHistory}. {ex.Message}" } };
-                if (ex.StatusCode == 401)
-                    Analytics.TrackEvent("GetUserLogsAsync Unauthorized", properties);
-                else
-                    Crashes.TrackError(ex, properties);
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingHistory);
-            }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(CircleMemberHistoryViewModel) }, { "Type", nameof(LoadUserLogsAsync) }, { "Message", $"{AppResources.ErrorGettingHistory}. {ex.Message}" } });
+                TrackApiError(ex, "GetUserLogsAsync", nameof(LoadUserLogsAsync), $"{AppResources.ErrorGettingHistory}. ");
                 await DialogService.ShowDialogAsync(AppResources.ErrorGettingHistory);
             }
         }

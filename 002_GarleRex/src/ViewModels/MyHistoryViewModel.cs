@@ -1,8 +1,6 @@
 using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -65,16 +63,7 @@ namespace GarleRex.ViewModels
         {
             try
             {
-                var logs = new List<UserLog>();
-                var paging = new PagingParameter { PageSize = PagingParameter.MaxPageSize };
-                PagedCollectionOfUserLog page;
-                do
-                {
-                    page = await ValbevexApiClient.GetUserLogsAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(), new GetUserLogsParameter { PagingParameter = paging });
-                    logs.AddRange(page.Items);
-                    paging.PageNumber++;
-                }
-                while (page.PageNumber < page.TotalPages);
+                var logs = await GetAllUserLogsAsync(this, App.UserOid);
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -83,28 +72,30 @@ namespace GarleRex.ViewModels
                     NoUserLogText = AppResources.NoHistory;
                 });
             }
-            catch (ApiException ex)
-            {
-                if (ex.StatusCode == 401)
-                    Analytics.TrackEvent("GetUserLogsAsync Unauthorized", new Dictionary<string, string> {
-                        { "Category", nameof(MyHistoryViewModel) },
-                        { "Type", nameof(LoadUserLogsAsync) },
-                        { "Message", $"{AppResources.ErrorGettingHistory}. {ex.Message}" } });
-                else
-                    Crashes.TrackError(ex, new Dictionary<string, string> {
-                        { "Category", nameof(MyHistoryViewModel) },
-                        { "Type", nameof(LoadUserLogsAsync) },
-                        { "Message", $"{AppResources.ErrorGettingHistory}. {ex.Message}" } });
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingHistory);
-            }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex, new Dictionary<string, string> {
-                    { "Category", nameof(MyHistoryViewModel) },
-                    { "Type", nameof(LoadUserLogsAsync) },
-                    { "Message", $"{AppResources.ErrorGettingHistory}. {ex.Message}" } });
+                TrackApiError(ex, "GetUserLogsAsync", nameof(LoadUserLogsAsync), $"{AppResources.ErrorGettingHistory}. ");
                 await DialogService.ShowDialogAsync(AppResources.ErrorGettingHistory);
             }
+        }
+
+        /// <summary>
+        /// Reads every page of a user's logs, as many as a page allows at a time; newest first, as
+        /// the server sends them.
+        /// </summary>
+        public static async Task<List<UserLog>> GetAllUserLogsAsync(ViewModelBase vm, Guid oid)
+        {
+            var logs = new List<UserLog>();
+            var paging = new PagingParameter { PageSize = PagingParameter.MaxPageSize };
+            PagedCollectionOfUserLog page;
+            do
+            {
+                page = await vm.ValbevexApiClient.GetUserLogsAsync(oid, CultureInfo.CurrentCulture.ToString(), new GetUserLogsParameter { PagingParameter = paging });
+                logs.AddRange(page.Items);
+                paging.PageNumber++;
+            }
+            while (page.PageNumber < page.TotalPages);
+            return logs;
         }
         #endregion Private methods
 

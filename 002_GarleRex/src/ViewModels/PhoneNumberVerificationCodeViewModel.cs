@@ -6,10 +6,7 @@ using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.Validations;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -134,22 +131,9 @@ namespace GarleRex.ViewModels
                 // User message in validation JSON:
                 await DialogService.ShowDialogAsync(apiException.Result.Error.Message);
             }
-            catch (ApiException apiException)
-            {
-                if (apiException.StatusCode == 401)
-                {
-                    Analytics.TrackEvent("ProcessVerificationCodeAsync Unauthorized", new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnVerify" }, { "Message", "Error checking verification code. " + apiException.Message } });
-                }
-                else
-                {
-                    Crashes.TrackError(apiException, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnVerify" }, { "Message", "Error checking verification code. " + apiException.Message } });
-                }
-
-                await DialogService.ShowDialogAsync(AppResources.ErrorVerifyingCode);
-            }
             catch (Exception ex)
             {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnVerify" }, { "Message", "Error checking verification code. " + ex.Message } });
+                TrackApiError(ex, "ProcessVerificationCodeAsync", nameof(OnVerify), "Error checking verification code. ");
                 await DialogService.ShowDialogAsync(AppResources.ErrorVerifyingCode);
             }
             finally
@@ -175,30 +159,10 @@ namespace GarleRex.ViewModels
                 }
 
                 IsBusy = true;
-                await PhoneNumberVerificationViewModel.SendCodeAsync(this, _channel ?? "SMS");
-                _dialogService.ShowToast(AppResources.VerificationCodeSent);
-            }
-            catch (ApiException<JsonError> apiException) when (apiException.StatusCode == 409)
-            {
-                await DialogService.ShowDialogAsync(apiException.Result.Error.Message);
-            }
-            catch (ApiException apiException)
-            {
-                if (apiException.StatusCode == 401)
+                if (await PhoneNumberVerificationViewModel.SendCodeAsync(this, _channel ?? "SMS", nameof(OnResend)))
                 {
-                    Analytics.TrackEvent("SendVerificationCodeAsync Unauthorized", new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnResend" }, { "Message", "Error sending verification code. " + apiException.Message } });
+                    _dialogService.ShowToast(AppResources.VerificationCodeSent);
                 }
-                else
-                {
-                    Crashes.TrackError(apiException, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnResend" }, { "Message", "Error sending verification code. " + apiException.Message } });
-                }
-
-                await DialogService.ShowDialogAsync(AppResources.ErrorSendingVerificationCode);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "OnResend" }, { "Message", "Error sending verification code. " + ex.Message } });
-                await DialogService.ShowDialogAsync(AppResources.ErrorSendingVerificationCode);
             }
             finally
             {
@@ -219,42 +183,7 @@ namespace GarleRex.ViewModels
             _initialized = true;
             _channel = data as string;
 
-            try
-            {
-                if (!await CheckConnectivityAsync(true, true))
-                {
-                    return;
-                }
-
-                IsBusy = true;
-                var dto = await ValbevexApiClient.GetUserIvrSettingsAsync(App.UserOid, CultureInfo.CurrentCulture.ToString());
-                if (dto != null)
-                {
-                    _mapper.Map(dto, this);
-                }
-            }
-            catch (ApiException apiException)
-            {
-                if (apiException.StatusCode == 401)
-                {
-                    Analytics.TrackEvent("GetUserIvrSettingsAsync Unauthorized", new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + apiException.Message } });
-                }
-                else
-                {
-                    Crashes.TrackError(apiException, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + apiException.Message } });
-                }
-
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingSettings);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationCodeViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + ex.Message } });
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingSettings);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await PhoneNumberVerificationViewModel.LoadIvrSettingsAsync(this, _mapper);
         }
         #endregion Base Overrides
     }

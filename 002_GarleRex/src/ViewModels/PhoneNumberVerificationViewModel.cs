@@ -4,10 +4,7 @@ using Valbevex.Domain.Models;
 using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
@@ -110,33 +107,11 @@ namespace GarleRex.ViewModels
 
                 IsBusy = true;
                 var channel = SelectedChannel?.Value as string ?? "SMS";
-                await SendCodeAsync(this, channel);
-
-                // The code page gets the channel so it can send the code again.
-                await _navigationService.NavigateToAsync<PhoneNumberVerificationCodeViewModel>(channel);
-            }
-            catch (ApiException<JsonError> apiException) when (apiException.StatusCode == 409)
-            {
-                // User message in validation JSON:
-                await DialogService.ShowDialogAsync(apiException.Result.Error.Message);
-            }
-            catch (ApiException apiException)
-            {
-                if (apiException.StatusCode == 401)
+                if (await SendCodeAsync(this, channel, nameof(OnSend)))
                 {
-                    Analytics.TrackEvent("SendVerificationCodeAsync Unauthorized", new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "OnSend" }, { "Message", "Error sending verification code. " + apiException.Message } });
+                    // The code page gets the channel so it can send the code again.
+                    await _navigationService.NavigateToAsync<PhoneNumberVerificationCodeViewModel>(channel);
                 }
-                else
-                {
-                    Crashes.TrackError(apiException, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "OnSend" }, { "Message", "Error sending verification code. " + apiException.Message } });
-                }
-
-                await DialogService.ShowDialogAsync(AppResources.ErrorSendingVerificationCode);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "OnSend" }, { "Message", "Error sending verification code. " + ex.Message } });
-                await DialogService.ShowDialogAsync(AppResources.ErrorSendingVerificationCode);
             }
             finally
             {
@@ -150,12 +125,58 @@ namespace GarleRex.ViewModels
 
         /// <summary>
         /// Asks the server to send a code to the user's IVR number by the channel (SMS or VOICE);
-        /// the code page reuses it to send again.
+        /// the code page reuses it to send again. False when it failed; the error was shown.
         /// </summary>
-        public static Task<UserIvrSettingsDto> SendCodeAsync(ViewModelBase vm, string channel)
+        public static async Task<bool> SendCodeAsync(ViewModelBase vm, string channel, string type)
         {
-            return vm.ValbevexApiClient.SendVerificationCodeAsync(App.UserOid, channel, CultureInfo.CurrentCulture.ToString());
+            try
+            {
+                await vm.ValbevexApiClient.SendVerificationCodeAsync(App.UserOid, channel, CultureInfo.CurrentCulture.ToString());
+                return true;
+            }
+            catch (ApiException<JsonError> apiException) when (apiException.StatusCode == 409)
+            {
+                // User message in validation JSON:
+                await vm.DialogService.ShowDialogAsync(apiException.Result.Error.Message);
+            }
+            catch (Exception ex)
+            {
+                vm.TrackApiError(ex, "SendVerificationCodeAsync", type, "Error sending verification code. ");
+                await vm.DialogService.ShowDialogAsync(AppResources.ErrorSendingVerificationCode);
+            }
+            return false;
         }
+
+        /// <summary>
+        /// Both verification pages show the user's IVR number: loads the IVR settings onto the page.
+        /// </summary>
+        public static async Task LoadIvrSettingsAsync(ViewModelBase vm, IMapper mapper)
+        {
+            try
+            {
+                if (!await vm.CheckConnectivityAsync(true, true))
+                {
+                    return;
+                }
+
+                vm.IsBusy = true;
+                var dto = await vm.ValbevexApiClient.GetUserIvrSettingsAsync(App.UserOid, CultureInfo.CurrentCulture.ToString());
+                if (dto != null)
+                {
+                    mapper.Map(dto, vm, typeof(UserIvrSettingsDto), vm.GetType());
+                }
+            }
+            catch (Exception ex)
+            {
+                vm.TrackApiError(ex, "GetUserIvrSettingsAsync", "InitializeAsync", "Error getting settings. ");
+                await vm.DialogService.ShowDialogAsync(AppResources.ErrorGettingSettings);
+            }
+            finally
+            {
+                vm.IsBusy = false;
+            }
+        }
+
         #endregion Public methods
 
         #region Base Overrides
@@ -168,42 +189,7 @@ namespace GarleRex.ViewModels
             }
             _initialized = true;
 
-            try
-            {
-                if (!await CheckConnectivityAsync(true, true))
-                {
-                    return;
-                }
-
-                IsBusy = true;
-                var dto = await ValbevexApiClient.GetUserIvrSettingsAsync(App.UserOid, CultureInfo.CurrentCulture.ToString());
-                if (dto != null)
-                {
-                    _mapper.Map(dto, this);
-                }
-            }
-            catch (ApiException apiException)
-            {
-                if (apiException.StatusCode == 401)
-                {
-                    Analytics.TrackEvent("GetUserIvrSettingsAsync Unauthorized", new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + apiException.Message } });
-                }
-                else
-                {
-                    Crashes.TrackError(apiException, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + apiException.Message } });
-                }
-
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingSettings);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", "PhoneNumberVerificationViewModel" }, { "Type", "InitializeAsync" }, { "Message", "Error getting settings. " + ex.Message } });
-                await DialogService.ShowDialogAsync(AppResources.ErrorGettingSettings);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
+            await LoadIvrSettingsAsync(this, _mapper);
         }
         #endregion Base Overrides
     }

@@ -2,7 +2,6 @@ using GarleRex.Helpers;
 using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Valbevex.Domain;
-using Valbevex.Domain.Errors;
 using Valbevex.Domain.Parameters;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -144,7 +142,7 @@ namespace GarleRex.ViewModels
 
             _countdownTimer.Cancel();
             _isSending = true;
-            await SendAsync(nameof(OnTick), AppResources.ErrorRequestingHelp, async () =>
+            await CallAndRefreshUserDetailsAsync(nameof(OnTick), AppResources.ErrorRequestingHelp, async () =>
             {
                 ShowSent(await ValbevexApiClient.HelpRequestAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new HelpRequestParameter { LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() }));
@@ -168,7 +166,7 @@ namespace GarleRex.ViewModels
                 return;
 
             _isSending = true;
-            if (await SendAsync(nameof(OnCancel), AppResources.ErrorEndingHelpRequest, async () =>
+            if (await CallAndRefreshUserDetailsAsync(nameof(OnCancel), AppResources.ErrorEndingHelpRequest, async () =>
             {
                 await ValbevexApiClient.EndHelpRequestAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new EndHelpRequestParameter { LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() });
@@ -191,40 +189,6 @@ namespace GarleRex.ViewModels
             {
                 Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(RequestHelpViewModel) }, { "Type", nameof(OnCall911) }, { "Message", ex.Message } });
             }
-        }
-
-        /// <summary>
-        /// Runs one call to the server, then refreshes the user details. A 409 shows the server's
-        /// message; any other failure is tracked and shows errorMessage. True when the call went through.
-        /// </summary>
-        private async Task<bool> SendAsync(string type, string errorMessage, Func<Task> call)
-        {
-            try
-            {
-                IsBusy = true;
-                await call();
-                await GetUserDetailsAsync();
-                return true;
-            }
-            catch (ApiException<JsonError> ex) when (ex.StatusCode == 409)
-            {
-                await _dialogService.ShowDialogAsync(ex.Result.Error.Message);
-            }
-            catch (Exception ex)
-            {
-                var properties = new Dictionary<string, string> { { "Category", nameof(RequestHelpViewModel) }, { "Type", type }, { "Message", $"{errorMessage} {ex.Message}" } };
-                if (ex is ApiException aex && aex.StatusCode == 401)
-                    Analytics.TrackEvent($"{type} Unauthorized", properties);
-                else
-                    Crashes.TrackError(ex, properties);
-
-                await _dialogService.ShowDialogAsync(errorMessage);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-            return false;
         }
 
         #endregion

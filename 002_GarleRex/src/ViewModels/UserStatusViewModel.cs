@@ -2,7 +2,6 @@ using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.Validations;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Valbevex.Domain;
-using Valbevex.Domain.Errors;
 using Valbevex.Domain.Models;
 using Valbevex.Domain.Parameters;
 using Xamarin.Forms;
@@ -212,34 +210,11 @@ namespace GarleRex.ViewModels
                 return;
 
             _isSaving = true;
-            try
+            if (await CheckConnectivityAsync(true))
             {
-                if (!await CheckConnectivityAsync(true))
-                    return;
-
-                IsBusy = true;
-                await call();
-                await GetUserDetailsAsync();
+                await CallAndRefreshUserDetailsAsync(type, errorMessage, call);
             }
-            catch (ApiException<JsonError> ex) when (ex.StatusCode == 409)
-            {
-                await _dialogService.ShowDialogAsync(ex.Result.Error.Message);
-            }
-            catch (Exception ex)
-            {
-                var properties = new Dictionary<string, string> { { "Category", nameof(UserStatusViewModel) }, { "Type", type }, { "Message", $"{errorMessage} {ex.Message}" } };
-                if (ex is ApiException aex && aex.StatusCode == 401)
-                    Analytics.TrackEvent($"{type} Unauthorized", properties);
-                else
-                    Crashes.TrackError(ex, properties);
-
-                await _dialogService.ShowDialogAsync(errorMessage);
-            }
-            finally
-            {
-                IsBusy = false;
-                _isSaving = false;
-            }
+            _isSaving = false;
         }
 
         #endregion

@@ -228,6 +228,50 @@ namespace GarleRex.ViewModels.Base
             return result;
         }
 
+        /// <summary>
+        /// Runs one call to the server, then refreshes and broadcasts the user details. A 409 shows
+        /// the server's message; any other failure is tracked and shows errorMessage. True when the
+        /// call went through.
+        /// </summary>
+        public async Task<bool> CallAndRefreshUserDetailsAsync(string type, string errorMessage, Func<Task> call)
+        {
+            try
+            {
+                IsBusy = true;
+                await call();
+                await GetUserDetailsAsync();
+                return true;
+            }
+            catch (ApiException<JsonError> apiException) when (apiException.StatusCode == 409)
+            {
+                // User message in validation JSON:
+                await _dialogService.ShowDialogAsync(apiException.Result.Error.Message);
+            }
+            catch (Exception ex)
+            {
+                TrackApiError(ex, type, type, errorMessage + " ");
+                await _dialogService.ShowDialogAsync(errorMessage);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A 401 is logged as the analytics event "{apiCall} Unauthorized", anything else as an
+        /// error report; message is followed by the exception's message.
+        /// </summary>
+        public void TrackApiError(Exception ex, string apiCall, string type, string message)
+        {
+            var properties = new Dictionary<string, string> { { "Category", GetType().Name }, { "Type", type }, { "Message", message + ex.Message } };
+            if (ex is ApiException apiException && apiException.StatusCode == 401)
+                Analytics.TrackEvent(apiCall + " Unauthorized", properties);
+            else
+                Crashes.TrackError(ex, properties);
+        }
+
         private List<CircleItemDto> GetCircleItemsFromUserDetails(UserDetailsDto user)
         {
             List<CircleItemDto> circleOptions = new List<CircleItemDto>();
