@@ -135,6 +135,14 @@ namespace Tsunami.Essentials.Xamarin
             return button;
         }
 
+        /// <summary>A new phone (each test's): no buttons around, none known, Bluetooth on, and no app listening yet.</summary>
+        public static void Reset()
+        {
+            lock (_lock) { _buttons.Clear(); _known.Clear(); _discovered.Clear(); }
+            (_scanning, _background, _bluetoothOn) = (false, false, true);
+            DeviceConnected = null; ActionDiscovered = null; DeviceAdded = null; DeviceConnectionLost = null; DeviceDiscovered = null;
+        }
+
         /// <summary>The phone's Bluetooth switch; off drops every connection and tells the app ("false").</summary>
         public static void SwitchBluetooth(bool on)
         {

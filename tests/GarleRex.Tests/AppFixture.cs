@@ -32,6 +32,7 @@ namespace GarleRex.Tests
             Xamarin.Essentials.Preferences.FilePath = Path.Combine(Path.GetTempPath(), $"garlerex-test-{Guid.NewGuid():N}.json");
             Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
             Xamarin.Essentials.Geolocation.Position = new Xamarin.Essentials.Location(45.5, -73.6);
+            Tsunami.Essentials.Xamarin.BluetoothDevices.Reset();
             TokenRefreshHandler.ClearCachedToken();
             var appId = PCLAppConfig.ConfigurationManager.AppSettings["AzureAdB2C_ApplicationID"];
             var tokenCache = PublicClientApplicationBuilder.Create(appId).WithB2CAuthority("https://b2c.example/tfp/x/").WithRedirectUri($"msal{appId}://auth").Build();
@@ -101,6 +102,14 @@ namespace GarleRex.Tests
         {
             await PhonePlatform.InvokeAsync(() => command.Execute(parameter));
             await PhonePlatform.WaitIdleAsync();
+        }
+
+        /// <summary>Taps the menu entry of that type once the menu shows it; the entry is picked on the main thread, where the menu is rebuilt.</summary>
+        public static async Task TapMenuItemAsync(System.Windows.Input.ICommand command, System.Collections.Generic.IList<GarleRex.Models.MenuItem> items, GarleRex.Enumerations.MenuItemType type)
+        {
+            await WaitAsync(() => items.Any(m => m.MenuItemType == type));
+            var item = await PhonePlatform.InvokeAsync(() => items.First(m => m.MenuItemType == type));
+            await TapAsync(command, new ItemTappedEventArgs(null, item, 0));
         }
 
         /// <summary>Waits until the condition holds (read on the main thread, where bound state changes), letting the background work run.</summary>

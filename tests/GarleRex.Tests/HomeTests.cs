@@ -105,7 +105,7 @@ namespace GarleRex.Tests
             await bluetooth.StopScanningAsync();
             Assert.True(button.Click());
             var help = await phone.ViewModelAsync<RequestHelpViewModel>();
-            await Phone.WaitAsync(() => help.Names == "Bob Helper");
+            await Phone.WaitAsync(() => help.Names == "Bob Helper" && !help.IsBusy, 30);
             Assert.Equal((AppResources.HelpRequestSent, ""), (help.Message, help.Countdown));
             Assert.Equal(["Bob Helper"], phone.Api.Store.Find(oid).Help.NotifiedMembers);
 

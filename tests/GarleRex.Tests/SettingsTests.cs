@@ -24,8 +24,7 @@ namespace GarleRex.Tests
             if (phone.CurrentPage is not SettingsMenuView)
             {
                 var menu = await PhonePlatform.InvokeAsync(() => (MenuViewModel)((MasterDetailView)Application.Current.MainPage).Flyout.BindingContext);
-                await Phone.WaitAsync(() => menu.MenuItems.Any(m => m.MenuItemType == MenuItemType.Settings));
-                await Phone.TapAsync(menu.MenuItemTappedCommand, new ItemTappedEventArgs(null, menu.MenuItems.First(m => m.MenuItemType == MenuItemType.Settings), 0));
+                await Phone.TapMenuItemAsync(menu.MenuItemTappedCommand, menu.MenuItems, MenuItemType.Settings);
             }
             var settings = await phone.ViewModelAsync<SettingsMenuViewModel>();
             await Phone.WaitAsync(() => settings.SettingsMenuItems.Count > 1);
@@ -35,8 +34,7 @@ namespace GarleRex.Tests
         static async Task<T> OpenAsync<T>(Phone phone, MenuItemType type) where T : ViewModelBase
         {
             var settings = await SettingsMenuAsync(phone);
-            await Phone.WaitAsync(() => settings.SettingsMenuItems.Any(m => m.MenuItemType == type));
-            await Phone.TapAsync(settings.MenuItemTappedCommand, new ItemTappedEventArgs(null, settings.SettingsMenuItems.First(m => m.MenuItemType == type), 0));
+            await Phone.TapMenuItemAsync(settings.MenuItemTappedCommand, settings.SettingsMenuItems, type);
             return await phone.ViewModelAsync<T>();
         }
 

@@ -37,8 +37,7 @@ namespace GarleRex.Tests
         static async Task TapMenuAsync(MenuItemType type)
         {
             var menu = await PhonePlatform.InvokeAsync(() => (MenuViewModel)((MasterDetailView)Application.Current.MainPage).Flyout.BindingContext);
-            await Phone.WaitAsync(() => menu.MenuItems.Any(m => m.MenuItemType == type));
-            await Phone.TapAsync(menu.MenuItemTappedCommand, new ItemTappedEventArgs(null, menu.MenuItems.First(m => m.MenuItemType == type)));
+            await Phone.TapMenuItemAsync(menu.MenuItemTappedCommand, menu.MenuItems, type);
         }
 
         [Fact]

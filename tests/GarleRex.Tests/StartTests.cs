@@ -27,8 +27,7 @@ namespace GarleRex.Tests
             await phone.SignInAsync("ann@example.com", "Ann");
             Assert.IsType<UserStatusView>(phone.CurrentPage);
             var menu = await PhonePlatform.InvokeAsync(() => ((MasterDetailView)Application.Current.MainPage).Flyout.BindingContext as MenuViewModel);
-            await Phone.WaitAsync(() => menu.MenuItems.Count > 0);
-            Assert.Equal("Ann Tester", menu.UserName);
+            await Phone.WaitAsync(() => menu.MenuItems.Count > 0 && menu.UserName == "Ann Tester");
         }
 
         [Fact]
