@@ -2,7 +2,7 @@
 // Host/test control surface (class DialogHost):
 //   DialogHost.Current      the dialog on top of the screen (Title, Message, OkText, CancelText; CancelText is
 //                           null for an alert), or null when none is shown; dialogs shown on top of others stack.
-//   DialogHost.Shown        raised with each dialog as it appears; DialogHost.Toasted with each toast's text.
+//   DialogHost.Toasted      raised with each toast's text.
 //   DialogHost.Answer(ok)   presses OK (true) or Cancel (false) on Current: it closes, and the AlertAsync /
 //                           ConfirmAsync that showed it completes (a confirm with ok). False when none is shown.
 //   DialogHost.LastToast    the latest toast's text; toasts never wait for an answer.
@@ -48,7 +48,6 @@ namespace Acr.UserDialogs
     {
         static readonly List<Dialog> _open = new();
 
-        public static event Action<Dialog> Shown;
         public static event Action<string> Toasted;
 
         public static Dialog Current { get { lock (_open) return _open.Count == 0 ? null : _open[^1]; } }
@@ -64,7 +63,6 @@ namespace Acr.UserDialogs
         {
             var dialog = new Dialog { Message = message, Title = title, OkText = okText ?? "Ok", CancelText = cancelText };
             lock (_open) _open.Add(dialog);
-            Shown?.Invoke(dialog);
             return dialog;
         }
 

@@ -1,18 +1,12 @@
 // Stands in for Microsoft.Identity.Client (MSAL) signing in to Azure AD B2C, with the B2C sign-in page played
 // by the host. Host/test control surface (class SignInPage):
-//   SignInPage.Email, Name, Idp   who the user signs in as on the next interactive sign-in; Email null means the
+//   SignInPage.Email, Name        who the user signs in as on the next interactive sign-in; Email null means the
 //                                 user closes the page (MsalClientException "authentication_canceled").
-//   SignInPage.Failures           a queue: each interactive sign-in first takes the next failure, if any, and throws it,
-//                                 e.g. B2CError("AADB2C90118") (the user chose "forgot password"), B2CError("AADB2C90091")
-//                                 (cancelled on the page), or any other exception the page or the network may cause.
-//   SignInPage.ExpireSessions()   the service ends every session: silent sign-in then fails with AADB2C90080.
-//   SignInPage.LastAuthority      the authority (ending in the B2C policy) of the latest interactive sign-in.
 // Accounts stay per client id in the phone's storage (the Preferences stand-in), as the phone's token cache outlives
 // the app. Tokens are unsigned JWTs ({"alg":"none","typ":"JWT"}) valid for an hour; silent sign-in renews them when
 // less than five minutes are left. The oid claim is the MD5 hash of the lowercase e-mail read as a Guid.
 using System;
 using System.Buffers.Text;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
@@ -78,14 +72,6 @@ namespace Microsoft.Identity.Client
     {
         public static string Email { get; set; }
         public static string Name { get; set; }
-        public static string Idp { get; set; } = "local";
-        public static ConcurrentQueue<Exception> Failures { get; } = new();
-        public static string LastAuthority { get; internal set; }
-
-        public static MsalServiceException B2CError(string code) =>
-            new("access_denied", $"{code}: the sign-in page ended the request.");
-
-        public static void ExpireSessions() => PublicClientApplication.ExpireSessions();
     }
 
     public sealed class PublicClientApplicationBuilder
@@ -140,8 +126,7 @@ namespace Microsoft.Identity.Client
         {
             public string Username { get; init; }
             public Guid Oid { get; init; }
-            public string Name, Idp, Authority;
-            public bool SessionExpired;
+            public string Name, Authority;
             public AuthenticationResult Result;
         }
 
@@ -164,11 +149,11 @@ namespace Microsoft.Identity.Client
         static List<Account> Load(string clientId) =>
             (Xamarin.Essentials.Preferences.Get(CacheKey(clientId), null)?.Split('\n', StringSplitOptions.RemoveEmptyEntries) ?? [])
                 .Select(line => line.Split('\t'))
-                .Select(f => new Account { Username = f[0], Oid = Guid.Parse(f[1]), Name = f[2], Idp = f[3], Authority = f[4] })
+                .Select(f => new Account { Username = f[0], Oid = Guid.Parse(f[1]), Name = f[2], Authority = f[3] })
                 .ToList();
 
         void Save() => Xamarin.Essentials.Preferences.Set(CacheKey(_clientId),
-            string.Join("\n", _cache.Select(a => string.Join("\t", a.Username, a.Oid, a.Name, a.Idp, a.Authority))));
+            string.Join("\n", _cache.Select(a => string.Join("\t", a.Username, a.Oid, a.Name, a.Authority))));
 
         public Task<IEnumerable<IAccount>> GetAccountsAsync() { lock (_cache) return Task.FromResult<IEnumerable<IAccount>>(_cache.ToList()); }
         public AcquireTokenInteractiveParameterBuilder AcquireTokenInteractive(IEnumerable<string> scopes) => new(this, scopes.ToArray());
@@ -181,18 +166,8 @@ namespace Microsoft.Identity.Client
             catch (Exception ex) { return Task.FromException<T>(ex); }
         }
 
-        internal static void ExpireSessions()
-        {
-            lock (_caches)
-                foreach (var cache in _caches.Values)
-                    lock (cache) cache.ForEach(a => a.SessionExpired = true);
-        }
-
         internal AuthenticationResult SignIn(string[] scopes, string authority)
         {
-            SignInPage.LastAuthority = authority;
-            if (SignInPage.Failures.TryDequeue(out var failure))
-                throw failure;
             var email = SignInPage.Email?.Trim();
             if (string.IsNullOrEmpty(email))
                 throw new MsalClientException("authentication_canceled", "User canceled authentication.");
@@ -201,7 +176,7 @@ namespace Microsoft.Identity.Client
                 var account = _cache.FirstOrDefault(a => string.Equals(a.Username, email, StringComparison.OrdinalIgnoreCase));
                 if (account == null)
                     _cache.Add(account = new Account { Username = email, Oid = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(email.ToLowerInvariant()))) });
-                (account.Name, account.Idp, account.Authority, account.SessionExpired) = (SignInPage.Name ?? email, SignInPage.Idp, authority, false);
+                (account.Name, account.Authority) = (SignInPage.Name ?? email, authority);
                 Save();
                 return account.Result = Mint(account, scopes);
             }
@@ -213,8 +188,6 @@ namespace Microsoft.Identity.Client
             {
                 if (account is not Account cached || !_cache.Contains(cached))
                     throw new MsalUiRequiredException(account == null ? "user_null" : "no_tokens_found", "No signed-in account matches; sign in interactively.");
-                if (cached.SessionExpired)
-                    throw new MsalUiRequiredException("invalid_grant", "AADB2C90080: The provided grant has expired. Please re-authenticate and try again.");
                 return cached.Result?.ExpiresOn > DateTimeOffset.UtcNow.AddMinutes(5) ? cached.Result : cached.Result = Mint(cached, scopes);
             }
         }
@@ -225,7 +198,7 @@ namespace Microsoft.Identity.Client
             var claims = new Dictionary<string, object>
             {
                 ["iss"] = account.Authority, ["aud"] = _clientId, ["sub"] = account.Oid, ["oid"] = account.Oid,
-                ["emails"] = new[] { account.Username }, ["name"] = account.Name, ["idp"] = account.Idp,
+                ["emails"] = new[] { account.Username }, ["name"] = account.Name,
                 ["tfp"] = account.Authority.TrimEnd('/').Split('/')[^1],
                 ["iat"] = now.ToUnixTimeSeconds(), ["nbf"] = now.ToUnixTimeSeconds(), ["exp"] = now.AddHours(1).ToUnixTimeSeconds(),
             };

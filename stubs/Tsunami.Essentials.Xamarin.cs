@@ -1,6 +1,6 @@
 // Stands in for Tsunami.Essentials.Xamarin (+ .Models, .Events, .Enums), the VALRT Bluetooth panic button library:
 // buttons the host switches on are discovered while the app scans, paired and connected when the app asks, and
-// report clicks and long presses while connected; the host can also take one out of range or switch Bluetooth off.
+// report clicks and long presses while connected; the host can also take one out of range.
 // Events are raised on the thread of the call that causes them.
 using System;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ namespace Tsunami.Essentials.Xamarin.Events
 
         public ActionType ActionName { get; }
 
-        /// <summary>The button's id for a press; "false" when Bluetooth went off.</summary>
+        /// <summary>The button's id.</summary>
         public string Data { get; }
     }
 }
@@ -70,7 +70,6 @@ namespace Tsunami.Essentials.Xamarin.Models
         public DeviceState State { get; internal set; }
         public bool InRange { get; internal set; } = true;
         public int BatteryLevel { get; set; } = 100;
-        public int LongPressAcknowledgements { get; private set; }
 
         /// <summary>Every alert the button played, in order.</summary>
         public IReadOnlyList<AlertBehaviour> Alerts { get { lock (_alerts) return _alerts.ToList(); } }
@@ -82,12 +81,8 @@ namespace Tsunami.Essentials.Xamarin.Models
             return BluetoothDevices.Done();
         }
 
-        public Task<IBluetoothTaskResult> AcknowledgeLongPressAsync(bool acknowledge)
-        {
-            if (State != DeviceState.Connected) return BluetoothDevices.Failed($"{Name} is not connected.");
-            if (acknowledge) LongPressAcknowledgements++;
-            return BluetoothDevices.Done();
-        }
+        public Task<IBluetoothTaskResult> AcknowledgeLongPressAsync(bool acknowledge) =>
+            State != DeviceState.Connected ? BluetoothDevices.Failed($"{Name} is not connected.") : BluetoothDevices.Done();
 
         /// <summary>A short press; false when the button is not connected, so nobody hears it.</summary>
         public bool Click() => BluetoothDevices.Press(this, ActionType.ClickAdded);
@@ -108,7 +103,7 @@ namespace Tsunami.Essentials.Xamarin
     {
         static readonly object _lock = new();
         static readonly List<VALRT> _buttons = new(), _known = new(), _discovered = new();
-        static bool _scanning, _background, _bluetoothOn = true;
+        static bool _scanning, _background;
 
         public static event EventHandler<BluetoothEventArgs> DeviceConnected;
         public static event EventHandler<ActionEventArgs> ActionDiscovered;
@@ -124,8 +119,6 @@ namespace Tsunami.Essentials.Xamarin
         /// <summary>Every button switched on so far.</summary>
         public static IReadOnlyList<VALRT> Buttons { get { lock (_lock) return _buttons.ToList(); } }
 
-        public static bool IsScanning => _scanning;
-
         /// <summary>A new button is switched on next to the phone.</summary>
         public static VALRT SwitchOnButton(string name = "VALRT")
         {
@@ -135,34 +128,17 @@ namespace Tsunami.Essentials.Xamarin
             return button;
         }
 
-        /// <summary>A new phone (each test's): no buttons around, none known, Bluetooth on, and no app listening yet.</summary>
+        /// <summary>A new phone (each test's): no buttons around, none known, and no app listening yet.</summary>
         public static void Reset()
         {
             lock (_lock) { _buttons.Clear(); _known.Clear(); _discovered.Clear(); }
-            (_scanning, _background, _bluetoothOn) = (false, false, true);
+            (_scanning, _background) = (false, false);
             DeviceConnected = null; ActionDiscovered = null; DeviceAdded = null; DeviceConnectionLost = null; DeviceDiscovered = null;
-        }
-
-        /// <summary>The phone's Bluetooth switch; off drops every connection and tells the app ("false").</summary>
-        public static void SwitchBluetooth(bool on)
-        {
-            if (_bluetoothOn == on) return;
-            _bluetoothOn = on;
-            if (on)
-            {
-                if (_background) Reconnect();
-                return;
-            }
-
-            _scanning = false;
-            foreach (var button in Buttons) button.State = DeviceState.Disconnected;
-            ActionDiscovered?.Invoke(null, new ActionEventArgs(ActionType.DeviceConnectionLost, "false"));
         }
         #endregion
 
         public static Task<IBluetoothTaskResult> StartScanningAsync()
         {
-            if (!_bluetoothOn) return Failed("Bluetooth is off.");
             _scanning = true;
             foreach (var button in Buttons.Where(b => b.InRange)) Discover(button);
             return Done();
@@ -178,7 +154,7 @@ namespace Tsunami.Essentials.Xamarin
         public static Task<IBluetoothTaskResult> StartBackgroundThreadAsync()
         {
             _background = true;
-            if (_bluetoothOn) Reconnect();
+            Reconnect();
             return Done();
         }
 
@@ -192,7 +168,6 @@ namespace Tsunami.Essentials.Xamarin
         public static Task<IBluetoothTaskResult> ConnectBLDeviceAsync(BluetoothDeviceMetadata deviceMetadata)
         {
             var button = Find(deviceMetadata);
-            if (!_bluetoothOn) return Failed("Bluetooth is off.");
             if (button == null || !button.InRange) return Failed($"{deviceMetadata?.Name} is not in range.");
             Connect(button);
             return Done();
@@ -235,7 +210,7 @@ namespace Tsunami.Essentials.Xamarin
             button.InRange = true;
             bool known;
             lock (_lock) known = _known.Contains(button);
-            if (known && _background && _bluetoothOn) Connect(button);
+            if (known && _background) Connect(button);
             else if (!known && _scanning) Discover(button);
         }
 

@@ -95,26 +95,12 @@ namespace Xamarin.Essentials
         public static void Set(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
     }
 
-    public class ConnectivityChangedEventArgs : EventArgs
-    {
-        public ConnectivityChangedEventArgs(NetworkAccess access) => NetworkAccess = access;
-
-        public NetworkAccess NetworkAccess { get; }
-    }
-
     public static class Connectivity
     {
         public static NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
 
-        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
-
         /// <summary>The host's network switch.</summary>
-        public static void SetNetworkAccess(NetworkAccess access)
-        {
-            if (NetworkAccess == access) return;
-            NetworkAccess = access;
-            ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(access));
-        }
+        public static void SetNetworkAccess(NetworkAccess access) => NetworkAccess = access;
     }
 
     #region Location
@@ -158,14 +144,16 @@ namespace Xamarin.Essentials
         /// <summary>Location services switch (off: a request throws FeatureNotEnabledException).</summary>
         public static bool IsEnabled { get; set; } = true;
 
-        /// <summary>The phone's position as the host sets it; null while there is no fix.</summary>
+        /// <summary>The phone's position as the host sets it, also its last known one; null while there is no fix.</summary>
         public static Location Position
         {
             get => _position;
             set
             {
                 _position = value;
-                if (value != null) Interlocked.Exchange(ref _fix, new(TaskCreationOptions.RunContinuationsAsynchronously)).TrySetResult(true);
+                if (value == null) return;
+                _lastKnown = value;
+                Interlocked.Exchange(ref _fix, new(TaskCreationOptions.RunContinuationsAsynchronously)).TrySetResult(true);
             }
         }
 
@@ -190,33 +178,13 @@ namespace Xamarin.Essentials
         }
     }
 
-    public class Placemark
-    {
-        public Location Location { get; set; }
-        public string FeatureName { get; set; }
-        public string Locality { get; set; }
-        public string CountryName { get; set; }
-    }
+    public class Placemark { }
 
+    /// <summary>This phone has no geocoder.</summary>
     public static class Geocoding
     {
-        /// <summary>The places the host's map knows; a lookup returns those within 5 km, nearest first.</summary>
-        public static List<Placemark> Places { get; } = new();
-
-        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(Location location)
-        {
-            if (location == null) throw new ArgumentNullException(nameof(location));
-            return Task.FromResult<IEnumerable<Placemark>>(Places.Select(p => (Place: p, Km: Km(location, p.Location)))
-                .Where(p => p.Km <= 5).OrderBy(p => p.Km).Select(p => p.Place).ToList());
-        }
-
-        static double Km(Location a, Location b)
-        {
-            double Rad(double d) => d * Math.PI / 180;
-            var h = Math.Pow(Math.Sin(Rad(b.Latitude - a.Latitude) / 2), 2) +
-                    Math.Cos(Rad(a.Latitude)) * Math.Cos(Rad(b.Latitude)) * Math.Pow(Math.Sin(Rad(b.Longitude - a.Longitude) / 2), 2);
-            return 2 * 6371 * Math.Asin(Math.Sqrt(h));
-        }
+        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(Location location) =>
+            throw new FeatureNotSupportedException("Geocoding is not supported on this device.");
     }
     #endregion
 
@@ -337,8 +305,6 @@ namespace Xamarin.Essentials
 
         public static string VersionString => Version.ToString(3);
 
-        public static string BuildString => Version.Build.ToString(CultureInfo.InvariantCulture);
-
         public static void ShowSettingsUI() => DeviceActions.Report("settings", Name);
     }
 
@@ -349,27 +315,10 @@ namespace Xamarin.Essentials
         public static Task OpenAsync(Uri uri) => DeviceActions.Report("browser", uri.AbsoluteUri);
     }
 
-    public static class Launcher
-    {
-        public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
-
-        public static Task OpenAsync(Uri uri) => DeviceActions.Report("open", uri.AbsoluteUri);
-    }
-
-    public class EmailMessage
-    {
-        public string Subject { get; set; }
-        public string Body { get; set; }
-        public List<string> To { get; set; } = new();
-    }
-
     public static class Email
     {
         public static Task ComposeAsync(string subject, string body, params string[] to) =>
-            ComposeAsync(new EmailMessage { Subject = subject, Body = body, To = to.ToList() });
-
-        public static Task ComposeAsync(EmailMessage message) =>
-            DeviceActions.Report("email", $"{string.Join(", ", message.To)}: {message.Subject}");
+            DeviceActions.Report("email", $"{string.Join(", ", to)}: {subject}");
     }
 
     public static class PhoneDialer

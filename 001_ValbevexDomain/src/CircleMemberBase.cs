@@ -15,6 +15,5 @@ namespace Valbevex.Domain
         /// </summary>
         public int Permissions { get; set; }
         public string InviteMessage { get; set; }
-        public DateTime CreatedTime { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // The phone's part, as a text screen: starts the platform stand-in, creates App, calls SendStart
 // and pumps the main thread. After each command it prints the page on top (title, then numbered
-// labels, entries, buttons, switches, pickers, list items, toolbar items and tappable labels) and any
-// dialog or toast, and reads the next command:
+// labels, entries, buttons, switches, pickers, list items, toolbar items, tappable labels and
+// [pull to refresh]) and any dialog or toast, and reads the next command:
 //   tap N | type N text | pick N i | toggle N | back | menu | tab N | ok | cancel | show | wait S | quit
 //   device: signin EMAIL NAME... | offline | online | location LAT LON | photo FILE | contacts FILE
 //           button add NAME | button click|longpress|drop|return | store VERSION
@@ -106,7 +106,8 @@ class Screen
     public async Task ShowAsync()
     {
         await Task.Delay(300);
-        await PhonePlatform.WaitIdleAsync(TimeSpan.FromSeconds(60));
+        // A running timer (the help countdown) does not hold the screen back for long.
+        try { await PhonePlatform.WaitIdleAsync(TimeSpan.FromSeconds(1)); } catch (TimeoutException) { }
         var text = await PhonePlatform.InvokeAsync(Render);
         Console.WriteLine(text);
     }
@@ -162,6 +163,7 @@ class Screen
                 return;
             case DatePicker dp: Add(output, $"date: {dp.Date:yyyy-MM-dd}", type: t => dp.Date = DateTime.Parse(t)); return;
             case TimePicker tp: Add(output, $"time: {tp.Time:hh\\:mm}", type: t => tp.Time = TimeSpan.Parse(t)); return;
+            case RefreshView refresh: Add(output, "[pull to refresh]", () => { refresh.IsRefreshing = true; return Task.CompletedTask; }); break;
             case ListView list: WalkItems(list, list.ItemsSource, list.ItemTemplate, output); return;
             case ItemsView items: WalkItems(items, items.ItemsSource, items.ItemTemplate, output); return;
         }

@@ -22,19 +22,9 @@ namespace GarleRex.Platform
     {
         static readonly BlockingCollection<Action> _queue = new();
         static readonly HashSet<Timer> _timers = new();
-        static readonly List<Exception> _errors = new();
         static Thread _mainThread;
 
-        public static OSAppTheme Theme { get; set; } = OSAppTheme.Light;
-
         public static NotificationHubService NotificationHub { get; } = new();
-
-        /// <summary>Exceptions that escaped to the main thread (the phone would have crashed).</summary>
-        public static IReadOnlyList<Exception> Errors { get { lock (_errors) return _errors.ToList(); } }
-
-        public static event EventHandler<Exception> UnhandledException;
-
-        public static event EventHandler QuitRequested;
 
         public static bool IsMainThread => Thread.CurrentThread == _mainThread;
 
@@ -105,20 +95,13 @@ namespace GarleRex.Platform
             timer.Change(interval, Timeout.InfiniteTimeSpan);
         }
 
-        internal static void Quit() => QuitRequested?.Invoke(null, EventArgs.Empty);
-
         static void Pump()
         {
             SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
             foreach (var action in _queue.GetConsumingEnumerable())
             {
                 try { action(); }
-                catch (Exception ex)
-                {
-                    lock (_errors) _errors.Add(ex);
-                    Console.Error.WriteLine($"[main thread] {ex}");
-                    UnhandledException?.Invoke(null, ex);
-                }
+                catch (Exception ex) { Console.Error.WriteLine($"[main thread] {ex}"); }
             }
         }
 
@@ -142,7 +125,7 @@ namespace GarleRex.Platform
 
             public bool IsInvokeRequired => !IsMainThread;
 
-            public OSAppTheme RequestedTheme => Theme;
+            public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
             public string RuntimePlatform => Device.Android;
 
@@ -175,7 +158,7 @@ namespace GarleRex.Platform
 
             public void StartTimer(TimeSpan interval, Func<bool> callback) => PhonePlatform.StartTimer(interval, callback);
 
-            public void QuitApplication() => Quit();
+            public void QuitApplication() => throw new NotSupportedException("An Android app does not quit itself.");
 
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
         }

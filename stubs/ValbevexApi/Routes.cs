@@ -36,7 +36,6 @@ namespace Valbevex.Api
         {
             app.MapGet("/api/users/oid", (HttpContext c) => Ok(Verified(c).Oid));
             app.MapGet("/api/users/details", (HttpContext c) => Ok(store.Details(Verified(c))));
-            app.MapGet("/api/users/me/details", (HttpContext c) => Ok(store.Details(Verified(c))));
             app.MapGet("/api/users", (HttpContext c) => Ok(c.Me().Profile));
             app.MapPost("/api/users", async (HttpContext c) =>
             {
@@ -137,16 +136,6 @@ namespace Valbevex.Api
                 c.Response.Headers[UserMediaDto.ETagHeader] = m.ETag;
                 c.Response.Headers[UserMediaDto.ECreatedHeader] = m.Created.ToString("o");
                 return Results.Bytes(m.Bytes, m.ContentType, m.FileName);
-            });
-            app.MapDelete("/api/media", (HttpContext c) =>
-            {
-                var me = c.Me();
-                var id = c.QGuid("mediaId") ?? Guid.Empty;
-                if (!me.Media.Remove(id, out var m))
-                    throw Fail(404, "Media not found.");
-                if (me.Profile.ProfileImageId == id)
-                    (me.Profile.ProfileImageId, me.Profile.LastProfileImageUpdate) = (null, DateTime.UtcNow);
-                return Ok(Store.MediaDto(m));
             });
 
             // The phone line: a caller from a verified IVR number leaves a voice message (the request body).

@@ -142,10 +142,6 @@ namespace Valbevex.Api
             }
             Setting<UserGeneralSettingsDto>("/api/settings/general", me => new UserGeneralSettingsDto { UserSettings = me.Settings, HasWellnessCheck = me.WellnessCheck != null }, (me, p) => me.Settings = p.UserSettings);
             Setting<UserActivitySettingsDto>("/api/settings/activity", me => me.ActivitySettings, (me, p) => me.ActivitySettings = p);
-#pragma warning disable CS0618 // the app's client still has the combined settings routes
-            Setting<UserSettingsDto>("/api/settings", me => new UserSettingsDto { ActivityGracePeriod = me.ActivitySettings.ActivityGracePeriod, HighRiskActivityGracePeriod = me.ActivitySettings.HighRiskActivityGracePeriod, UserSettings = me.Settings },
-                (me, p) => (me.ActivitySettings, me.Settings) = (new() { ActivityGracePeriod = p.ActivityGracePeriod, HighRiskActivityGracePeriod = p.HighRiskActivityGracePeriod }, p.UserSettings));
-#pragma warning restore CS0618
             Setting<UserIvrSettingsDto>("/api/settings/ivr", me => me.Ivr, (me, p) =>
             {
                 if (!me.IsPro)
@@ -154,11 +150,6 @@ namespace Valbevex.Api
                 (me.Ivr, me.PhoneCode) = (new() { PhoneNumber = p.PhoneNumber, CountryCode = p.CountryCode, IsVerified = same && me.Ivr.IsVerified }, same ? me.PhoneCode : null);
             });
             Setting<UserWellnessCheckSettingsDto>("/api/settings/wellnesscheck", me => me.WellnessCheck ?? new(), (me, p) => SaveWellnessCheck(me, p));
-            app.MapPut("/api/wellnesscheck", async (HttpContext c) =>
-            {
-                var (me, p) = await c.In<UserWellnessCheckSettingsDto>();
-                return Ok(SaveWellnessCheck(me, p));
-            });
             // The app sends the wall-clock time the user picked for a pause; it is read in the check's time zone.
             Setting<UserWellnessCheckPauseSettingsDto>("/api/settings/wellnesscheck/pause", me =>
             {

@@ -63,7 +63,6 @@ namespace Valbevex.Api
         public string Email, FirstName, LastName, InviteMessage;
         public int Permissions;
         public CircleStatus Status = CircleStatus.Pending;
-        public DateTime CreatedTime = DateTime.UtcNow;
         public bool IsInvite => MemberOid == Guid.Empty;
     }
 
@@ -197,7 +196,7 @@ namespace Valbevex.Api
         {
             l.Id, UserId = Find(l.OwnerOid).Id, User = UserView(Find(l.OwnerOid), viewer), MemberId = Find(l.MemberOid)?.Id ?? 0,
             Member = UserView(Find(l.MemberOid), viewer), l.Status, l.Permissions, l.InviteMessage, l.Email, l.FirstName, l.LastName,
-            GrantedPermission = l.Permissions, l.CreatedTime,
+            GrantedPermission = l.Permissions,
         };
 
         public JObject Details(Account a)

@@ -1,15 +1,15 @@
 // Stands in for the Valbevex web API: host, sign-in check, JSON and error handling shared by the routes.
 //
-// Routes: the table at the head of the app's ValbevexApiClient.cs; `culture` is ignored, a missing `oid` means the
+// Routes: those of the table at the head of the app's ValbevexApiClient.cs that the app calls; `culture` is ignored, a missing `oid` means the
 // token's user, and an `oid` naming someone else answers 403 (except for reading a member's logs or media). Also
 // POST /ivr/recording?from=<number>: the phone line, where a caller from a verified IVR number leaves a voice message.
 // Sign-in: every /api route needs "Authorization: Bearer <id token>" (401 without). The token is an unsigned
-// JWT (alg none) whose payload holds oid, emails (array), name, idp and optionally exp; the user is its oid.
+// JWT (alg none) whose payload holds oid, emails (array), name and optionally exp; the user is its oid.
 // Email: the profile's email counts as verified when it is one of the token's emails. Any other email gets a
 // verification code, printed on this console as the link that would be emailed; until POST
-// /api/verification/email?code=... (no token needed, the code is the proof) is called, GET /api/users/oid,
-// /api/users/details and /api/users/me/details answer 403 with a JsonError. A signed-in identity without a
-// profile gets 404 with a JsonError from those three routes.
+// /api/verification/email?code=... (no token needed, the code is the proof) is called, GET /api/users/oid
+// and /api/users/details answer 403 with a JsonError. A signed-in identity without a profile gets 404 with a
+// JsonError from those two routes.
 // Pro: an account is pro (IsPro, IVR and wellness checks) when its email is in the "ProEmails" setting.
 // Errors: 404/403/409 carry a JsonError body, failed validation (DataAnnotations) 422 with an
 // UnprocessableEntityError body, 401 no body.
@@ -86,7 +86,7 @@ namespace Valbevex.Api
     }
 
     /// <summary>The signed-in identity carried by the bearer token.</summary>
-    public record Identity(Guid Oid, string[] Emails, string Name, string Idp)
+    public record Identity(Guid Oid, string[] Emails, string Name)
     {
         public static Identity FromBearer(string header)
         {
@@ -100,7 +100,7 @@ namespace Valbevex.Api
                 var p = Part(parts[1]);
                 if (p["exp"] != null && DateTimeOffset.FromUnixTimeSeconds((long)p["exp"]) < DateTimeOffset.UtcNow)
                     return null;
-                return new Identity(Guid.Parse((string)p["oid"]), p["emails"]?.Select(e => (string)e).ToArray() ?? [], (string)p["name"], (string)p["idp"]);
+                return new Identity(Guid.Parse((string)p["oid"]), p["emails"]?.Select(e => (string)e).ToArray() ?? [], (string)p["name"]);
             }
             catch (Exception)
             {

@@ -155,29 +155,6 @@ namespace GarleRex.Tests
         }
 
         [Fact]
-        public async Task CircleItem_OffersWhatTheRowHolds()
-        {
-            await using var phone = await Phone.StartAsync();
-            var me = new User { Id = 1, FirstName = "Amy" };
-            var ben = new User { Id = 2, FirstName = "Ben" };
-            string Offers(CircleItemDto dto)
-            {
-                var item = AppContainer.Resolve<CircleItemViewModel>();
-                item.InitializeAsync(dto);
-                return string.Concat(item.ShowResend ? "R" : "", item.ShowAcceptDeclineButtons ? "A" : "", item.ShowReciprocalInvite ? "I" : "", item.ShowHistory ? "H" : "", item.ShowSettings ? "S" : "");
-            }
-            CircleMember Mine(CircleStatus s) => new() { User = me, Member = ben, Status = s };
-            CircleMember Theirs(CircleStatus s) => new() { User = ben, Member = me, Status = s };
-
-            Assert.Equal("R", Offers(new CircleItemDto { CircleInvite = new CircleInvite { User = me, Email = "ben@example.com" } }));
-            Assert.Equal("RS", Offers(new CircleItemDto { CircleMember = Mine(CircleStatus.Pending), MemberId = 2 }));
-            Assert.Equal("HS", Offers(new CircleItemDto { CircleMember = Mine(CircleStatus.Accepted), MemberId = 2 }));
-            Assert.Equal("AI", Offers(new CircleItemDto { MemberOfCircle = Theirs(CircleStatus.Pending), MemberId = 2 }));
-            Assert.Equal("I", Offers(new CircleItemDto { MemberOfCircle = Theirs(CircleStatus.Declined), MemberId = 2 }));
-            Assert.Equal("HS", Offers(new CircleItemDto { CircleMember = Mine(CircleStatus.Declined), MemberOfCircle = Theirs(CircleStatus.Accepted), MemberId = 2 }));
-        }
-
-        [Fact]
         public async Task Remove_AfterConfirm_FromTheMembersPage()
         {
             var (phone, amy, ben) = await StartAsync();

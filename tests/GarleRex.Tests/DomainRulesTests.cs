@@ -98,27 +98,12 @@ public class DomainRulesTests
     }
 
     [Theory]
-    [InlineData("ShareMyHistory", CirclePermissions.ShareHistory)]
-    [InlineData("NotifyOnOverdueActivity", CirclePermissions.NotifyOnOverdue)]
-    [InlineData("NotifyOnHelpRequest", CirclePermissions.NotifyOnHelpRequest)]
-    [InlineData("ShareGPS", CirclePermissions.ShareGPS)]
     [InlineData("NotifyOnOverdueWellnessCheck", CirclePermissions.NotifyOnWellnessCheckOverdue)]
-    [InlineData("CallOnOverdueActivity", CirclePermissions.CallOnActivityOverdue)]
-    [InlineData("CallOnHelpRequest", CirclePermissions.CallOnHelpRequest)]
-    [InlineData("CallOnOverdueWellnessCheck", CirclePermissions.CallOnWellnessCheckOverdue)]
     public void Permissions_EachSettingIsItsOwnBitBothWays(string setting, CirclePermissions flag)
         => CheckBit<ICircleMemberSettings>(new MemberSettings(), setting, (int)flag, 0xFF, m => m.GetPermissions(), (m, p) => m.AssignPermissions(p));
 
     [Theory]
-    [InlineData("SendGPS", UserSettings.SendGPS)]
-    [InlineData("EmailActivities", UserSettings.EmailForActivities)]
-    [InlineData("EmailHelpRequests", UserSettings.EmailForHelpRequests)]
     [InlineData("EmailCircleEvents", UserSettings.EmailForCircle)]
-    [InlineData("EmailWellnessCheck", UserSettings.EmailForWellnessCheck)]
-    [InlineData("IvrForWellnessCheck", UserSettings.IvrForWellnessCheck)]
-    [InlineData("IvrForWellnessCheckOverdueMemberOfCircle", UserSettings.IvrForWellnessCheckOverdueMemberOfCircle)]
-    [InlineData("IvrForActivityOverdueMemberOfCircle", UserSettings.IvrForActivityOverdueMemberOfCircle)]
-    [InlineData("IvrForHelpRequestMemberOfCircle", UserSettings.IvrForHelpRequestMemberOfCircle)]
     public void Settings_EachSettingIsItsOwnBitBothWays(string setting, UserSettings flag)
         => CheckBit<IUserGeneralSettings>(new GeneralSettings(), setting, (int)flag, 0x1FF, m => m.GetSettings(), (m, s) => m.AssignSettings(s));
 

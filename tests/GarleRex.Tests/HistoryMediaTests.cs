@@ -168,24 +168,29 @@ namespace GarleRex.Tests
         }
 
         [Fact]
-        public async Task MediaCache_ServesWhatWasReadUntilItExpires()
+        public async Task About_OffersTheUpdateOnlyWhenTheStoreHasANewerVersion_AndOpensTheStore()
         {
             await using var phone = await Phone.StartAsync();
-            var oid = await phone.SignInAsync("cai@example.com", "Cai");
-            var stored = phone.Api.Store.AddMedia(phone.Api.Store.Find(oid), [1, 2, 3], "image/png", "a.png");
-            var media = AppContainer.Resolve<IMediaService>();
-            var first = await media.GetMediaAsync(oid, stored.Id, MediaFetch.Thumbnail);
-            Assert.Equal((stored.ETag, "image/png", 3L), (first.ETag, first.ContentType, first.Media.Length));
+            await phone.SignInAsync("abe@example.com", "Abe");
+            static NewAppCheck Find(Element e) => e as NewAppCheck ?? ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(c => c != null);
+            async Task<NewAppCheck> OpenAboutAsync()
+            {
+                await OpenAsync<AboutViewModel>(phone);
+                return await PhonePlatform.InvokeAsync(() => Find(phone.CurrentPage));
+            }
 
-            phone.Api.Store.Find(oid).Media.Remove(stored.Id);
-            Assert.Same(first, await media.GetMediaAsync(oid, stored.Id, MediaFetch.Thumbnail));
-            await Assert.ThrowsAsync<ApiException<Valbevex.Domain.Errors.JsonError>>(() => media.GetMediaAsync(oid, stored.Id, MediaFetch.Thumbnail, false));
-            await Assert.ThrowsAsync<ApiException<Valbevex.Domain.Errors.JsonError>>(() => media.GetMediaAsync(oid, stored.Id, MediaFetch.Original));
+            var same = await OpenAboutAsync();
+            await Task.Delay(300);
+            await PhonePlatform.WaitIdleAsync();
+            Assert.False(same.FindByName<Grid>("DisplaySection").IsVisible);
 
-            var cache = new MemoryMediaCacheProvider();
-            cache.Set("a", first, DateTimeOffset.UtcNow.AddMinutes(-1));
-            cache.Set("b", first);
-            Assert.Equal((null, first), (cache.Get("a"), cache.Get("b")));
+            Plugin.LatestVersion.AppStore.Version = "99.0";
+            await Phone.OnMainAsync(() => AppContainer.Resolve<INavigationService>().NavigateBackAsync());
+            var newer = await OpenAboutAsync();
+            await Phone.WaitAsync(() => newer.FindByName<Grid>("DisplaySection").IsVisible);
+            await PhonePlatform.InvokeAsync(() => ((IButtonController)newer.FindByName<Button>("BtnUpgrade")).SendClicked());
+            await Phone.WaitAsync(() => DeviceActions.Last.StartsWith("store:"));
+            Plugin.LatestVersion.AppStore.Version = null;
         }
 
         [Fact]

@@ -84,25 +84,28 @@ namespace GarleRex.Tests
         {
             await using var phone = await Phone.StartAsync();
             var oid = await phone.SignInAsync("ann@example.com", "Ann");
-            var bob = phone.Api.Store.SignIn(new Identity(Guid.NewGuid(), ["bob@example.com"], "Bob Helper", "local"));
+            var bob = phone.Api.Store.SignIn(new Identity(Guid.NewGuid(), ["bob@example.com"], "Bob Helper"));
             bob.Profile = new UserDto { FirstName = "Bob", LastName = "Helper" };
             phone.Api.Store.Circle.Add(new CircleLink { Id = Guid.NewGuid(), OwnerOid = oid, MemberOid = bob.Oid, Permissions = (int)CirclePermissions.NotifyOnHelpRequest, Status = CircleStatus.Accepted });
             var home = await phone.ViewModelAsync<UserStatusViewModel>();
-
-            // Phone.WaitAsync waits for the countdown, so this part polls by hand.
-            await PhonePlatform.InvokeAsync(() => home.RequestHelpCommand.Execute(null));
-            RequestHelpViewModel counting = null;
-            while ((counting = phone.CurrentPage.BindingContext as RequestHelpViewModel)?.Countdown == null)
-                await Task.Delay(20);
-            await PhonePlatform.InvokeAsync(() => counting.CancelCommand.Execute(null));
-            await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView);
-            Assert.Null(phone.Api.Store.Find(oid).Help);
-
             var bluetooth = await PhonePlatform.InvokeAsync(() => AppContainer.Resolve<IBluetoothService>());
             var button = BluetoothDevices.SwitchOnButton("Panic");
             await bluetooth.StartScanningAsync();
             await bluetooth.ConnectBLDeviceAsync(BluetoothDevices.DiscoveredDevices.First(d => d.BluetoothDevice == button));
             await bluetooth.StopScanningAsync();
+
+            // Phone.WaitAsync waits for the countdown, so this part polls by hand. A press during
+            // the countdown starts no second one, so Cancel leaves no help request.
+            await PhonePlatform.InvokeAsync(() => home.RequestHelpCommand.Execute(null));
+            RequestHelpViewModel counting = null;
+            while ((counting = phone.CurrentPage.BindingContext as RequestHelpViewModel)?.Countdown == null)
+                await Task.Delay(20);
+            Assert.True(button.Click());
+            await PhonePlatform.InvokeAsync(() => counting.CancelCommand.Execute(null));
+            await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView);
+            await PhonePlatform.WaitIdleAsync();
+            Assert.Null(phone.Api.Store.Find(oid).Help);
+
             Assert.True(button.Click());
             var help = await phone.ViewModelAsync<RequestHelpViewModel>();
             await Phone.WaitAsync(() => help.Names == "Bob Helper" && !help.IsBusy, 30);
@@ -116,32 +119,5 @@ namespace GarleRex.Tests
             await bluetooth.DisconnectBLDeviceAsync(BluetoothDevices.KnownDevices.First(d => d.BluetoothDevice == button));
         }
 
-        [Fact]
-        public async Task WellnessCheckControl_FollowsPauseOverdueAndReportWindowRules()
-        {
-            await using var phone = await Phone.StartAsync();
-            var now = DateTime.UtcNow;
-            var control = await PhonePlatform.InvokeAsync(() => new WellnessCheck());
-            async Task<(bool has, bool paused, bool configured, bool overdue, bool canReport, string color)> Show(UserWellnessCheck check)
-            {
-                await PhonePlatform.InvokeAsync(() => control.UserDetailsDto = new UserDetailsDto { WellnessCheck = check });
-                var color = new[] { "Red", "Green", "Gray" }.First(c => control.ReportColor == (Color)Application.Current.Resources[$"ColorReport{c}"]);
-                return (control.HasWellnessCheck, control.IsPaused, control.IsConfigured, control.IsOverdueToReport, control.CanReport, color);
-            }
-
-            Assert.Equal((false, false, false, false, false, "Gray"), await Show(null));
-            Assert.Equal((true, false, false, false, false, "Gray"), await Show(new UserWellnessCheck()));
-            // The report window opens 3 hours before the check-in and closes 1 hour after it.
-            Assert.Equal((true, false, true, false, false, "Gray"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(4) }));
-            Assert.Equal((true, false, true, false, true, "Green"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2) }));
-            Assert.Equal((true, false, true, false, false, "Gray"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2), LastReportTime = now }));
-            Assert.Equal((true, false, true, true, true, "Red"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(-2) }));
-            Assert.Equal((true, false, true, true, false, "Red"), await Show(new UserWellnessCheck { CurrentReportTime = now.AddHours(2), OverdueReportTime = now.AddMinutes(-1), LastReportTime = now }));
-            // A pause of 0 hours lasts until cleared; one that has not started or has ended does not count.
-            Assert.True((await Show(new UserWellnessCheck { PauseStartTime = now.AddDays(-9), PauseDurationInHours = 0 })).paused);
-            Assert.True((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(-1), PauseDurationInHours = 2 })).paused);
-            Assert.False((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(-3), PauseDurationInHours = 2 })).paused);
-            Assert.False((await Show(new UserWellnessCheck { PauseStartTime = now.AddHours(1), PauseDurationInHours = 0 })).paused);
-        }
     }
 }

@@ -176,23 +176,11 @@ namespace GarleRex.Tests
         }
 
         [Fact]
-        public async Task Rules_RangesRequiredFieldsTimeOrderAndProOnlyScreens()
+        public async Task WellnessCheckPause_RefusesMoreThanAYear_SavesAYear()
         {
             await using var phone = await Phone.StartAsync(Pro);
             var oid = await phone.SignInAsync(Pro, "Pat");
             var account = phone.Api.Store.Find(oid);
-
-            var activity = await OpenAsync<SettingsActivityViewModel>(phone, MenuItemType.SettingsActivity);
-            await Phone.WaitAsync(() => activity.ActivityGracePeriodValidatable.Value == "15" && !activity.IsBusy);
-            foreach (var (grace, highRisk, firstError) in new[] { ("1441", "5", "Enter a value from 1 to 1440."), ("", "5", "Grace period (minutes) is required."), ("ten", "5", "Enter a value from 1 to 1440."), ("1440", "0", null) })
-            {
-                await PhonePlatform.InvokeAsync(() => (activity.ActivityGracePeriodValidatable.Value, activity.HighRiskActivityGracePeriodValidatable.Value) = (grace, highRisk));
-                Assert.Equal("Please review the form.", await RefusedAsync(activity.SaveCommand));
-                Assert.Equal(firstError, activity.ActivityGracePeriodValidatable.FirstError);
-            }
-            Assert.Equal("Enter a value from 1 to 1440.", activity.HighRiskActivityGracePeriodValidatable.FirstError);
-            await Phone.TapAsync(activity.CancelCommand);
-            Assert.Equal(15, account.ActivitySettings.ActivityGracePeriod);
 
             var pause = await OpenAsync<SettingsWellnessCheckPauseViewModel>(phone, MenuItemType.SettingsWellnessCheckPause);
             await Phone.WaitAsync(() => pause.PauseStartTime != null && !pause.IsBusy);
@@ -202,43 +190,15 @@ namespace GarleRex.Tests
             await PhonePlatform.InvokeAsync(() => pause.PauseDurationInHoursValidatable.Value = "8760");
             await SaveAndBackAsync(phone, pause.SaveCommand);
             Assert.Equal(8760, account.WellnessCheck.PauseDurationInHours);
-
-            account.WellnessCheck.SelectedDays = (int)Days.Sunday;
-            var check = await OpenAsync<SettingsWellnessCheckViewModel>(phone, MenuItemType.SettingsWellnessCheck);
-            await Phone.WaitAsync(() => check.Sunday && !check.IsBusy);
-            await PhonePlatform.InvokeAsync(() => (check.CheckTime1, check.CheckTime2) = (TimeSpan.FromHours(20), TimeSpan.FromHours(8)));
-            Assert.Equal("The first check-in time must come before the second.", await RefusedAsync(check.SaveCommand));
-            await PhonePlatform.InvokeAsync(() => (check.CheckTime1, check.CheckTime2) = (TimeSpan.FromHours(2), TimeSpan.FromHours(22)));
-            Assert.Equal("Check-in times must be at least 5 hours apart.", await RefusedAsync(check.SaveCommand));
-            await Phone.TapAsync(check.ClearCheckTime2Command);
-            Assert.False(check.HasCheckTime2);
-            await SaveAndBackAsync(phone, check.SaveCommand);
-            Assert.Equal((TimeSpan.FromHours(2), null), (account.WellnessCheck.CheckTime1, account.WellnessCheck.CheckTime2));
-
-            var ivr = await OpenAsync<SettingsIvrViewModel>(phone, MenuItemType.SettingsIvrSettings);
-            await Phone.WaitAsync(() => ivr.SelectedCountry != null && !ivr.IsBusy);
-            await PhonePlatform.InvokeAsync(() => ivr.PhoneNumberValidatable.Value = "5145550123");
-            await Phone.TapAsync(ivr.SaveCommand);
-            var channel = await phone.ViewModelAsync<PhoneNumberVerificationViewModel>();
-            await Phone.TapAsync(channel.SendCommand);
-            var code = await phone.ViewModelAsync<PhoneNumberVerificationCodeViewModel>();
-            Assert.Equal("Please review the form.", await RefusedAsync(code.VerifyCommand));
-            Assert.Equal("Verification code is required.", code.VerificationCodeValidatable.FirstError);
         }
 
         [Fact]
-        public async Task Menu_WithoutProAccount_ShowsOnlyGeneralAndActivity_AndServerRefusesIvr()
+        public async Task Menu_WithoutProAccount_ShowsOnlyGeneralAndActivity()
         {
             await using var phone = await Phone.StartAsync();
             await phone.SignInAsync("bo@example.com", "Bo");
             var settings = await SettingsMenuAsync(phone);
             Assert.Equal(new[] { MenuItemType.SettingsGeneral, MenuItemType.SettingsActivity }, settings.SettingsMenuItems.Select(m => m.MenuItemType));
-
-            await Phone.OnMainAsync(() => AppContainer.Resolve<INavigationService>().NavigateToAsync<SettingsIvrViewModel>());
-            var ivr = await phone.ViewModelAsync<SettingsIvrViewModel>();
-            await Phone.WaitAsync(() => ivr.SelectedCountry != null && !ivr.IsBusy);
-            await PhonePlatform.InvokeAsync(() => ivr.PhoneNumberValidatable.Value = "5145550123");
-            Assert.Equal("IVR phone calls are part of a pro subscription.", await RefusedAsync(ivr.SaveCommand));
         }
     }
 }

@@ -53,7 +53,10 @@ namespace GarleRex.Tests
             Assert.Equal("First name is required.", form.FirstName.FirstError);
             Assert.Null(phone.Api.Store.Accounts.Values.Single().Profile);
 
-            await PhonePlatform.InvokeAsync(() => form.FirstName.Value = "Nia");
+            await PhonePlatform.InvokeAsync(() => (form.FirstName.Value, form.Email.Value) = ("Nia", "nia(at)mailbox"));
+            await Phone.TapAsync(form.SaveCommand);
+            Assert.Equal("Email is not a valid email address.", (await Phone.AnswerAsync(true)).Message);
+            await PhonePlatform.InvokeAsync(() => form.Email.Value = "nia@example.com");
             await Phone.TapAsync(form.SaveCommand);
             await Phone.WaitAsync(() => phone.CurrentPage is UserStatusView);
             var profile = phone.Api.Store.Find(App.UserOid).Profile;

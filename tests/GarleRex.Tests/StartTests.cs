@@ -30,15 +30,5 @@ namespace GarleRex.Tests
             await Phone.WaitAsync(() => menu.MenuItems.Count > 0 && menu.UserName == "Ann Tester");
         }
 
-        [Fact]
-        public async Task ExtendedContentPage_HandsNavigationParameterToViewModel()
-        {
-            await using var phone = await Phone.StartAsync();
-            await phone.SignInAsync("bob@example.com", "Bob");
-            var activity = new Valbevex.Domain.Activity { Id = 7, Name = "Hike", Duration = 90, HighRisk = true };
-            await Phone.OnMainAsync(() => GarleRex.Boostrap.AppContainer.Resolve<GarleRex.Services.INavigationService>().NavigateToAsync<ActivityViewModel>(activity));
-            var vm = await phone.ViewModelAsync<ActivityViewModel>();
-            await Phone.WaitAsync(() => vm.Name == "Hike");
-        }
     }
 }

@@ -6,8 +6,7 @@ using Xamarin.Forms;
 namespace GarleRex.Behaviors
 {
     /// <summary>
-    /// Runs Command when the named event of the view fires. The command gets CommandParameter, or
-    /// the event's arguments when no parameter is bound.
+    /// Runs Command with the event's arguments when the named event of the view fires.
     /// </summary>
     public class EventToCommandBehavior : BindableBehavior<View>
     {
@@ -16,9 +15,6 @@ namespace GarleRex.Behaviors
 
         public static readonly BindableProperty CommandProperty =
             BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-
-        public static readonly BindableProperty CommandParameterProperty =
-            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
         private Delegate _handler;
         private EventInfo _eventInfo;
@@ -33,12 +29,6 @@ namespace GarleRex.Behaviors
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         protected override void OnAttachedTo(View visualElement)
@@ -60,10 +50,9 @@ namespace GarleRex.Behaviors
 
         private void OnEventFired(object sender, EventArgs eventArgs)
         {
-            object parameter = CommandParameter ?? eventArgs;
-            if (Command != null && Command.CanExecute(parameter))
+            if (Command != null && Command.CanExecute(eventArgs))
             {
-                Command.Execute(parameter);
+                Command.Execute(eventArgs);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GarleRex.Helpers;
 using GarleRex.Services;
 using Microsoft.AppCenter.Crashes;
 using Valbevex.Domain;
@@ -54,8 +55,7 @@ namespace GarleRex.Controls
                     return;
 
                 var bytes = new MemoryStream();
-                media.Media.Position = 0;
-                await media.Media.CopyToAsync(bytes);
+                await media.CopyMediaToAsync(bytes);
                 viewer._image.Source = ImageSource.FromStream(() => new MemoryStream(bytes.ToArray()));
             }
             catch (Exception ex)

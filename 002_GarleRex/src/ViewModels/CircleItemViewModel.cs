@@ -158,12 +158,12 @@ namespace GarleRex.ViewModels
         /// Runs one circle call for any circle screen, then refreshes the user details, which
         /// republishes the circle. True only on success; every failure has shown a dialog.
         /// </summary>
-        public static async Task<bool> CircleActionAsync(ViewModelBase view, string type, Func<string, Task> call)
+        public static async Task<bool> CircleActionAsync(ViewModelBase view, string apiCall, Func<string, Task> call)
         {
             if (!await view.CheckConnectivityAsync(true))
                 return false;
 
-            return await view.CallAndRefreshUserDetailsAsync(type, AppResources.ErrorCircleAction, () => call(CultureInfo.CurrentCulture.ToString()));
+            return await view.CallAndRefreshUserDetailsAsync(apiCall, AppResources.ErrorCircleAction, () => call(CultureInfo.CurrentCulture.ToString()));
         }
         #endregion Public methods
 

@@ -179,8 +179,7 @@ namespace GarleRex.ViewModels
             }
             catch (ApiException ex) when (ex.StatusCode == 422)
             {
-                var error = JsonConvert.DeserializeObject<UnprocessableEntityError>(ex.Response);
-                await _dialogService.ShowDialogAsync($"{AppResources.ReviewForm}.{error}");
+                await _dialogService.ShowDialogAsync(JsonConvert.DeserializeObject<UnprocessableEntityError>(ex.Response).Message);
             }
             catch (ApiException ex)
             {

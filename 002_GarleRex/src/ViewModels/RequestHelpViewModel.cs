@@ -142,7 +142,7 @@ namespace GarleRex.ViewModels
 
             _countdownTimer.Cancel();
             _isSending = true;
-            await CallAndRefreshUserDetailsAsync(nameof(OnTick), AppResources.ErrorRequestingHelp, async () =>
+            await CallAndRefreshUserDetailsAsync("HelpRequestAsync", AppResources.ErrorRequestingHelp, async () =>
             {
                 ShowSent(await ValbevexApiClient.HelpRequestAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new HelpRequestParameter { LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() }));
@@ -166,7 +166,7 @@ namespace GarleRex.ViewModels
                 return;
 
             _isSending = true;
-            if (await CallAndRefreshUserDetailsAsync(nameof(OnCancel), AppResources.ErrorEndingHelpRequest, async () =>
+            if (await CallAndRefreshUserDetailsAsync("EndHelpRequestAsync", AppResources.ErrorEndingHelpRequest, async () =>
             {
                 await ValbevexApiClient.EndHelpRequestAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new EndHelpRequestParameter { LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() });

@@ -141,7 +141,7 @@ namespace GarleRex.ViewModels
 
         private async void OnReportOk()
         {
-            await SaveAsync(nameof(OnReportOk), AppResources.ErrorReportingOk, async () =>
+            await SaveAsync("UserWellnessCheckReportOkAsync", AppResources.ErrorReportingOk, async () =>
             {
                 await ValbevexApiClient.UserWellnessCheckReportOkAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new UserWellnessCheckReportOkParameter { LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() });
@@ -168,7 +168,7 @@ namespace GarleRex.ViewModels
             if (ActivityTimer == null)
                 return;
 
-            await SaveAsync(nameof(OnEndActivityTimer), AppResources.ErrorEndingActivity, async () =>
+            await SaveAsync("EndActivityTimerAsync", AppResources.ErrorEndingActivity, async () =>
             {
                 await ValbevexApiClient.EndActivityTimerAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new EndActivityTimerParameter { ActivityTimerId = ActivityTimer.Id, LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() });
@@ -187,7 +187,7 @@ namespace GarleRex.ViewModels
                 return;
             }
 
-            await SaveAsync(nameof(OnExtendActivityTimer), AppResources.ErrorExtendingActivity, async () =>
+            await SaveAsync("ExtendActivityTimerAsync", AppResources.ErrorExtendingActivity, async () =>
             {
                 ActivityTimer = await ValbevexApiClient.ExtendActivityTimerAsync(App.UserOid, CultureInfo.CurrentCulture.ToString(),
                     new ExtendActivityTimerParameter { ActivityTimerId = ActivityTimer.Id, TimeInMinutes = int.Parse(ExtendMinutesValidatable.Value), LocationDto = await _geolocationService.GetCurrentLocationDtoAsync() });
@@ -204,7 +204,7 @@ namespace GarleRex.ViewModels
         /// Runs one call to the server, then refreshes the user details every screen shows. A 409
         /// shows the server's message; any other failure is tracked and shows errorMessage.
         /// </summary>
-        private async Task SaveAsync(string type, string errorMessage, Func<Task> call)
+        private async Task SaveAsync(string apiCall, string errorMessage, Func<Task> call)
         {
             if (_isSaving)
                 return;
@@ -212,7 +212,7 @@ namespace GarleRex.ViewModels
             _isSaving = true;
             if (await CheckConnectivityAsync(true))
             {
-                await CallAndRefreshUserDetailsAsync(type, errorMessage, call);
+                await CallAndRefreshUserDetailsAsync(apiCall, errorMessage, call);
             }
             _isSaving = false;
         }

@@ -233,7 +233,7 @@ namespace GarleRex.ViewModels.Base
         /// the server's message; any other failure is tracked and shows errorMessage. True when the
         /// call went through.
         /// </summary>
-        public async Task<bool> CallAndRefreshUserDetailsAsync(string type, string errorMessage, Func<Task> call)
+        public async Task<bool> CallAndRefreshUserDetailsAsync(string apiCall, string errorMessage, Func<Task> call)
         {
             try
             {
@@ -249,7 +249,7 @@ namespace GarleRex.ViewModels.Base
             }
             catch (Exception ex)
             {
-                TrackApiError(ex, type, type, errorMessage + " ");
+                TrackApiError(ex, apiCall, apiCall, errorMessage + " ");
                 await _dialogService.ShowDialogAsync(errorMessage);
             }
             finally
