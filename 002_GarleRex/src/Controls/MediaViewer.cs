@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using GarleRex.Helpers;
 using GarleRex.Services;
 using Microsoft.AppCenter.Crashes;
@@ -54,9 +53,7 @@ namespace GarleRex.Controls
                 if (media?.Media == null)
                     return;
 
-                var bytes = new MemoryStream();
-                await media.CopyMediaToAsync(bytes);
-                viewer._image.Source = ImageSource.FromStream(() => new MemoryStream(bytes.ToArray()));
+                viewer._image.Source = media.ToImageSource();
             }
             catch (Exception ex)
             {
