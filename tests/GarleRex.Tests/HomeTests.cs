@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GarleRex.Boostrap;
@@ -90,9 +91,14 @@ namespace GarleRex.Tests
             var home = await phone.ViewModelAsync<UserStatusViewModel>();
             var bluetooth = await PhonePlatform.InvokeAsync(() => AppContainer.Resolve<IBluetoothService>());
             var button = BluetoothDevices.SwitchOnButton("Panic");
+            // The button's events come on the plugin's own thread; the bound list changes on the main thread.
+            var changedOnMain = new List<bool>();
+            bluetooth.AddedDevices.CollectionChanged += (s, e) => changedOnMain.Add(PhonePlatform.IsMainThread);
             await bluetooth.StartScanningAsync();
             await bluetooth.ConnectBLDeviceAsync(BluetoothDevices.DiscoveredDevices.First(d => d.BluetoothDevice == button));
             await bluetooth.StopScanningAsync();
+            await PhonePlatform.WaitIdleAsync();
+            Assert.Equal([true], changedOnMain);
 
             // Phone.WaitAsync waits for the countdown, so this part polls by hand. A press during
             // the countdown starts no second one, so Cancel leaves no help request.

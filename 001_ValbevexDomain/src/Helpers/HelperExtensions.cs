@@ -54,9 +54,8 @@ namespace Valbevex.Domain.Helpers
                 return timeStamp.ToString("dddd", CultureInfo.CurrentCulture) + " " + timeStamp.ToShortTimeString();
             }
 
-            // Year is taken from the UTC input, not from the local timeStamp, so this can differ
-            // around New Year.
-            if (date.Year == DateTime.Now.Year)
+            // Year is taken from the local timeStamp, as shown.
+            if (timeStamp.Year == DateTime.Now.Year)
             {
                 return timeStamp.ToString("MMM dd", CultureInfo.CurrentCulture) + " " + timeStamp.ToShortTimeString();
             }

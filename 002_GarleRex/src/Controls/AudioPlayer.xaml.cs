@@ -62,9 +62,15 @@ namespace GarleRex.Controls
 			if(this.UserLog != null && this.UserLog.UserOid != null && this.UserLog.MediaId != null)
 			{
 				this.IsBusy = true;
-				// If this throws, the reset below is skipped and the spinner stays shown.
-				await this.MediaService.PlayAudioMediaAsync(this.UserLog.UserOid, this.UserLog.MediaId.Value);
-				this.IsBusy = false;
+				try
+				{
+					await this.MediaService.PlayAudioMediaAsync(this.UserLog.UserOid, this.UserLog.MediaId.Value);
+				}
+				finally
+				{
+					// Reset even when playing throws, so the play label shows again for a retry.
+					this.IsBusy = false;
+				}
 			}
         }
     }

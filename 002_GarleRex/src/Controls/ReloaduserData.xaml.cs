@@ -1,8 +1,11 @@
 using GarleRex.Helpers;
+using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels;
 using GarleRex.ViewModels.Base;
+using Microsoft.AppCenter.Crashes;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
@@ -58,11 +61,16 @@ namespace GarleRex.Controls
                 {
                     vm.IsBusy = true;
 
-                    await vm.GetUserDetailsAsync();
+                    // GetUserDetailsAsync reports its own failures and then gives no details.
+                    if (await vm.GetUserDetailsAsync() == null)
+                    {
+                        await vm.DialogService.ShowDialogAsync(AppResources.ErrorGettingUser);
+                    }
                 }
                 catch (ApiException<Valbevex.Domain.Errors.JsonError> apiex)
                 {
-                    // A 404 means the user does not exist yet. Other API errors are ignored.
+                    // A 404 means the user does not exist yet; GetUserDetailsAsync reports the
+                    // other API errors.
                     if(apiex.StatusCode == 404)
                     {
                         await (vm).NavigationService.NavigateToCreateUserAsync(vm, true);
@@ -70,7 +78,7 @@ namespace GarleRex.Controls
                 }
                 catch (Exception ex)
                 {
-                    Debug.WriteLine("ReloadUserData Button_Clicked - UserDataManager.UpdateUserDetailsAsync");
+                    Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(ReloadUserData) }, { "Type", "Button_Clicked" }, { "Message", $"Error reloading the user details (GetUserDetailsAsync). {ex.Message}" } });
                 }
                 finally
                 {

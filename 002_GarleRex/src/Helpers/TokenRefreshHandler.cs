@@ -55,7 +55,8 @@ namespace GarleRex.Helpers
             if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
                 // Force bypasses the cached token. The second response is returned whatever its
-                // status, so there is only one retry.
+                // status, so there is only one retry; the first one is released.
+                response.Dispose();
                 await SetAuthenticationHeadersAsync(request, true);
                 response = await base.SendAsync(request, cancellationToken);
             }

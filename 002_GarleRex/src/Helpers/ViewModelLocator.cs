@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
 using GarleRex.Boostrap;
 using GarleRex.ViewModels.Base;
 using GarleRex.Views.Base;
+using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 
 namespace GarleRex.Helpers
@@ -74,8 +76,18 @@ namespace GarleRex.Helpers
                 }
 
                 // Initialisation runs on a background thread and is not awaited, so the view is
-                // already bound before it finishes.
-                Task.Run(async () => { await viewModelBase.InitializeAsync(param); });
+                // already bound before it finishes; a failure is reported.
+                Task.Run(async () =>
+                {
+                    try
+                    {
+                        await viewModelBase.InitializeAsync(param);
+                    }
+                    catch (Exception ex)
+                    {
+                        Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(ViewModelLocator) }, { "Type", viewModelType.Name }, { "Message", $"Error initializing the view model. {ex.Message}" } });
+                    }
+                });
             }
         }
     }

@@ -92,7 +92,9 @@ namespace GarleRex.Services
         {
             // Plays the end-of-request sound on each connected VALRT device in turn; other device
             // types are skipped.
-            foreach (var item in _connectedDevices)
+            // Iterates over a snapshot because connect and loss events change the list while the
+            // sounds are awaited.
+            foreach (var item in _connectedDevices.ToList())
             {
                 if (item.BluetoothDevice is VALRT deviceValrt)
                 {
@@ -127,9 +129,12 @@ namespace GarleRex.Services
             {
                 // Matches by Id against the added list, not by reference, because the event
                 // carries the plugin's own metadata instance. An unknown Id gives null, which the
-                // next call ignores.
-                var device = AddedDevices.FirstOrDefault(x => x.Id.Equals(e.Device.Id));
-                ProccessDeviceConnectionLost(device);
+                // next call ignores. Posted to the UI thread after any earlier connect event.
+                _mainThread.BeginInvokeOnMainThread(() =>
+                {
+                    var device = AddedDevices.FirstOrDefault(x => x.Id.Equals(e.Device.Id));
+                    ProccessDeviceConnectionLost(device);
+                });
             }
             catch (Exception ex)
             {
@@ -191,10 +196,13 @@ namespace GarleRex.Services
                         // unchanged.
                         if (e.Data.Equals("false", StringComparison.InvariantCultureIgnoreCase))
                         {
-                            foreach (var item in AddedDevices)
+                            _mainThread.BeginInvokeOnMainThread(() =>
                             {
-                                ProccessDeviceConnectionLost(item);
-                            }
+                                foreach (var item in AddedDevices)
+                                {
+                                    ProccessDeviceConnectionLost(item);
+                                }
+                            });
                         }
                         break;
                 }
@@ -239,7 +247,8 @@ namespace GarleRex.Services
         /// <returns>Task for asynchronous operation</returns>
         public async Task ConnectToAddedDevicesAsync()
         {
-            foreach (var item in AddedDevices)
+            // A snapshot, as the add and connect events change the list while each connect is awaited.
+            foreach (var item in AddedDevices.ToList())
             {
                 await ConnectBLDeviceAsync(item);
             }
@@ -493,31 +502,33 @@ namespace GarleRex.Services
         {
             try
             {
-                // Unlike the add handler, this runs on the calling thread with no UI-thread
-                // dispatch. A device that connects without an earlier add event is added here
-                // first so its status can be tracked.
-                if (!AddedDevices.Any(x => x.Id.Equals(e.Device.Id)))
+                // Like the add handler, the lists change on the UI thread. A device that connects
+                // without an earlier add event is added here first so its status can be tracked.
+                _mainThread.BeginInvokeOnMainThread(() =>
                 {
-                    AddedDevices.Add(e.Device);
-                }
-
-                var addedDevice = AddedDevices.FirstOrDefault(x => x.Id.Equals(e.Device.Id));
-                if (addedDevice != null)
-                {
-                    addedDevice.ConnectionStatus = true;
-                    // Battery level is copied from the event's instance to the shared one held in
-                    // the lists.
-                    addedDevice.BatteryLevel = e.Device.BatteryLevel;
-
-                    _dialogService.ShowToast($@"{AppResources.DeviceConnected}: {e.Device.Name}");
-
-                    // The Contains check stops repeated connect events from listing the same
-                    // device twice.
-                    if (!_connectedDevices.Contains(addedDevice))
+                    if (!AddedDevices.Any(x => x.Id.Equals(e.Device.Id)))
                     {
-                        _connectedDevices.Add(addedDevice);
+                        AddedDevices.Add(e.Device);
                     }
-                }
+
+                    var addedDevice = AddedDevices.FirstOrDefault(x => x.Id.Equals(e.Device.Id));
+                    if (addedDevice != null)
+                    {
+                        addedDevice.ConnectionStatus = true;
+                        // Battery level is copied from the event's instance to the shared one held in
+                        // the lists.
+                        addedDevice.BatteryLevel = e.Device.BatteryLevel;
+
+                        _dialogService.ShowToast($@"{AppResources.DeviceConnected}: {e.Device.Name}");
+
+                        // The Contains check stops repeated connect events from listing the same
+                        // device twice.
+                        if (!_connectedDevices.Contains(addedDevice))
+                        {
+                            _connectedDevices.Add(addedDevice);
+                        }
+                    }
+                });
             }
             catch (Exception ex)
             {

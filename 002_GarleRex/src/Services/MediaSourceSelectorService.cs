@@ -77,6 +77,7 @@ namespace GarleRex.Services
             if (_processing || obj is null)
                 return;
 
+            _processing = true;
             try
             {
                 obj.ViewModel.IsBusy = true;
@@ -173,7 +174,7 @@ namespace GarleRex.Services
         private async Task<UserMediaDto> PickPhotoAndUploadAsync(Guid oid, MediaCategory mediaCategory, bool goBack)
         {
             var pickMediaOptions = new PickMediaOptions() { PhotoSize = PhotoSize.Medium };
-            var selectedImage = await CrossMedia.Current.PickPhotoAsync(pickMediaOptions);
+            using var selectedImage = await CrossMedia.Current.PickPhotoAsync(pickMediaOptions);
 
             // A null result means the user cancelled. In that case nothing is uploaded, and the
             // selection page stays open when goBack is set.
@@ -197,7 +198,7 @@ namespace GarleRex.Services
                 SaveToAlbum = true
             };
 
-            var selectedImage = await CrossMedia.Current.TakePhotoAsync(mediaOptions);
+            using var selectedImage = await CrossMedia.Current.TakePhotoAsync(mediaOptions);
 
             if (selectedImage is not null)
             {

@@ -258,10 +258,14 @@ namespace GarleRex.Services
                         {
                             // Pushing is skipped when the top page already has the same type,
                             // which stops repeated taps from stacking duplicates. The skipped page
-                            // is not disposed.
+                            // is disposed.
                             if (navigationPage.CurrentPage == null || navigationPage.CurrentPage.GetType() != page.GetType())
                             {
                                 await navigationPage.PushAsync(page);
+                            }
+                            else
+                            {
+                                await DisposePageAsync(page);
                             }
                         }
                         else if (selectedTab is NavigationPage selectedTabAsNavigationPage && selectedTabAsNavigationPage != null)
@@ -269,6 +273,10 @@ namespace GarleRex.Services
                             if (selectedTabAsNavigationPage.CurrentPage == null || selectedTabAsNavigationPage.CurrentPage.GetType() != page.GetType())
                             {
                                 await selectedTabAsNavigationPage.PushAsync(page);
+                            }
+                            else
+                            {
+                                await DisposePageAsync(page);
                             }
                         }
 

@@ -131,6 +131,7 @@ namespace GarleRex.ViewModels.Base
         public void ClearIsDirty()
         {
             _isDirty = false;
+            OnPropertyChanged(nameof(IsDirty));
         }
 
         protected void SetDirty()
@@ -187,14 +188,11 @@ namespace GarleRex.ViewModels.Base
                 await ProcessUserDetails(result);
 
             }
-            catch (ApiException<JsonError> jsonNotFound)  //Keep this error and rethrow
+            catch (ApiException<JsonError> jsonNotFound) when (jsonNotFound.StatusCode == 404)  //Keep this error and rethrow
             {
-                // Only a 404 escapes. Other statuses of this type are swallowed without tracking,
-                // and the current result is returned.
-                if (jsonNotFound.StatusCode == 404)  //it is user not found
-                {
-                    throw;
-                }
+                // Only a 404 (user not found) escapes. Other statuses of this type are tracked
+                // below, and the current result is returned.
+                throw;
             }
             catch (ApiException apiException)
             {

@@ -18,6 +18,10 @@ namespace GarleRex.iOS.Controls
         {
             base.OnElementChanged(e);
 
+            // A detached renderer gets no new element, so there is no color to read.
+            if (e.NewElement == null)
+                return;
+
             ValbevexActivityIndicator foo = (ValbevexActivityIndicator)base.Element;
 
             Console.WriteLine(foo.Color.ToHex());
