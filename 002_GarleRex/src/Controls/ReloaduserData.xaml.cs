@@ -3,10 +3,7 @@ using GarleRex.Resources;
 using GarleRex.Services;
 using GarleRex.ViewModels;
 using GarleRex.ViewModels.Base;
-using Microsoft.AppCenter.Crashes;
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -78,7 +75,7 @@ namespace GarleRex.Controls
                 }
                 catch (Exception ex)
                 {
-                    Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(ReloadUserData) }, { "Type", "Button_Clicked" }, { "Message", $"Error reloading the user details (GetUserDetailsAsync). {ex.Message}" } });
+                    vm.TrackApiError(ex, nameof(vm.GetUserDetailsAsync), nameof(Button_Clicked), "Error reloading the user details. ");
                 }
                 finally
                 {

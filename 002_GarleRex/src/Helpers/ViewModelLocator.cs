@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
 using GarleRex.Boostrap;
 using GarleRex.ViewModels.Base;
 using GarleRex.Views.Base;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 
 namespace GarleRex.Helpers
@@ -85,7 +83,7 @@ namespace GarleRex.Helpers
                     }
                     catch (Exception ex)
                     {
-                        Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", nameof(ViewModelLocator) }, { "Type", viewModelType.Name }, { "Message", $"Error initializing the view model. {ex.Message}" } });
+                        viewModelBase.TrackApiError(ex, nameof(ViewModelBase.InitializeAsync), nameof(ViewModelBase.InitializeAsync), "Error initializing the view model. ");
                     }
                 });
             }
