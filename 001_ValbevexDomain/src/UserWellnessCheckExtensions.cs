@@ -76,7 +76,7 @@ namespace Valbevex.Domain
                 return false;
             if (durationInHours.Value == 0)
                 return true;
-            return pauseStartTime.AddHours((double)durationInHours.Value) > utcNow;
+            return pauseStartTime.AddHours(durationInHours.Value) > utcNow;
         }
         public static bool AreSettingsEqual(
           this UserWellnessCheck userWellnessCheck,
@@ -138,7 +138,7 @@ namespace Valbevex.Domain
                 return date;
             // Only the kind argument decides whether to convert. The value's own Kind must still
             // agree with tzInfoSource, or ConvertTime throws.
-            return new DateTime?(TimeZoneInfo.ConvertTime(date.Value, tzInfoSource, TimeZoneInfo.Utc));
+            return TimeZoneInfo.ConvertTime(date.Value, tzInfoSource, TimeZoneInfo.Utc);
         }
 
         public static TimeSpan GetUtcOffset(this TimeZoneInfo tzi)

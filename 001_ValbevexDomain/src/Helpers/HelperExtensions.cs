@@ -54,7 +54,6 @@ namespace Valbevex.Domain.Helpers
                 return timeStamp.ToString("dddd", CultureInfo.CurrentCulture) + " " + timeStamp.ToShortTimeString();
             }
 
-            // Year is taken from the local timeStamp, as shown.
             if (timeStamp.Year == DateTime.Now.Year)
             {
                 return timeStamp.ToString("MMM dd", CultureInfo.CurrentCulture) + " " + timeStamp.ToShortTimeString();
@@ -77,9 +76,6 @@ namespace Valbevex.Domain.Helpers
             if (model.ShareGPS) { result |= (int)CirclePermissions.ShareGPS; }
 			if (model.NotifyOnOverdueWellnessCheck) { result |= (int)CirclePermissions.NotifyOnWellnessCheckOverdue; }
 			if (model.CallOnOverdueActivity) { result |= (int)CirclePermissions.CallOnActivityOverdue; }
-			// Sets the same bit as the earlier NotifyOnOverdueWellnessCheck line; OR makes the
-			// repeat have no effect.
-			if (model.NotifyOnOverdueWellnessCheck) { result |= (int)CirclePermissions.NotifyOnWellnessCheckOverdue; }
 			if (model.CallOnHelpRequest) { result |= (int)CirclePermissions.CallOnHelpRequest; }
 			if (model.CallOnOverdueWellnessCheck) { result |= (int)CirclePermissions.CallOnWellnessCheckOverdue; }
 			return result;
