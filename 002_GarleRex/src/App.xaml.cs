@@ -245,10 +245,10 @@ namespace GarleRex
         /// <summary>
         /// Handler signature matches Application.RequestedThemeChanged.
         /// </summary>
-        private void OnRequestedThemeChanged(object s, AppThemeChangedEventArgs a)
+        private void OnRequestedThemeChanged(object sender, AppThemeChangedEventArgs e)
         {
             // RequestedTheme may be OSAppTheme.Unspecified; it is passed on unchanged.
-            SetTheme(a.RequestedTheme);
+            SetTheme(e.RequestedTheme);
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace GarleRex
         public void SetTheme(OSAppTheme theme)
         {
             Resources.MergedDictionaries.Clear();
-            Resources.MergedDictionaries.Add(theme == OSAppTheme.Dark ? new DarkTheme() : (ResourceDictionary)new LightTheme());
+            Resources.MergedDictionaries.Add(theme == OSAppTheme.Dark ? new DarkTheme() : new LightTheme());
         }
         #endregion
 

@@ -15,18 +15,16 @@ namespace GarleRex.Converters
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var val = value;
             if(parameter != null && parameter is bool)
             {
-                bool parameterAsBool = (bool)parameter;
-                ShowPendingOnly = parameterAsBool;
+                ShowPendingOnly = (bool)parameter;
             }
 
             // In pending-only mode only Pending gets a label; every other value gives an empty
             // string.
             if (ShowPendingOnly) 
             {
-                if(val?.ToString() != CircleStatus.Pending.ToString())
+                if(value?.ToString() != CircleStatus.Pending.ToString())
                 {
                     return string.Empty;
                 }
@@ -34,7 +32,7 @@ namespace GarleRex.Converters
 
             // Looks up "Status_" plus the value's text, e.g. Pending gives "Status_Pending"; a
             // null value gives "Status_", and a missing key gives null.
-            return GetResxNameByValue($"Status_{val}");
+            return GetResxValueByName($"Status_{value}");
         }
         
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -42,9 +40,9 @@ namespace GarleRex.Converters
             return null;
         }
 
-        private string GetResxNameByValue(string value)
+        private string GetResxValueByName(string name)
         {
-            return rm.GetString(value);
+            return rm.GetString(name);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace GarleRex.Converters
                 // Resource key is "UserLogCategory_" plus the enum name, e.g. HelpRequested looks
                 // up "UserLogCategory_HelpRequested".
                 var category = (UserLogCategory)value;
-                return GetResxNameByValue("UserLogCategory_" + category.ToString());
+                return GetResxValueByName("UserLogCategory_" + category.ToString());
             }
             catch (Exception)
             {
@@ -37,9 +37,9 @@ namespace GarleRex.Converters
         /// <summary>
         /// Looks up in the current UI culture, not the culture passed to Convert.
         /// </summary>
-        private string GetResxNameByValue(string value)
+        private string GetResxValueByName(string name)
         {
-            return rm.GetString(value);
+            return rm.GetString(name);
         }
     }
 }

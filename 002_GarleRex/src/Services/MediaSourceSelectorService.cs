@@ -72,30 +72,30 @@ namespace GarleRex.Services
         /// that escaped would not reach any caller. A null payload or a run already in progress is
         /// ignored.
         /// </summary>
-        private async void ProcessMediaSource(MediaSourceDetails obj)
+        private async void ProcessMediaSource(MediaSourceDetails details)
         {
-            if (_processing || obj is null)
+            if (_processing || details is null)
                 return;
 
             _processing = true;
             try
             {
-                obj.ViewModel.IsBusy = true;
+                details.ViewModel.IsBusy = true;
 
-                if (obj.Camera)
+                if (details.Camera)
                 {
                     // goBack is true because the selection page is still on the stack and is
                     // popped only once a photo is actually chosen.
-                    await TakePhotoAndUploadAsync(obj.UserOid, obj.Category, true);
+                    await TakePhotoAndUploadAsync(details.UserOid, details.Category, true);
                 }
                 else
                 {
-                    await PickPhotoAndUploadAsync(obj.UserOid, obj.Category, true);
+                    await PickPhotoAndUploadAsync(details.UserOid, details.Category, true);
                 }
 
                 // The refresh runs even when the user cancelled or the image was rejected, since
                 // the upload result is not checked.
-                await SendRefreshProfileImageAsync(obj.ViewModel, obj.UserOid);
+                await SendRefreshProfileImageAsync(details.ViewModel, details.UserOid);
                 _processing = false;
             }
             catch (Exception ex)
@@ -110,7 +110,7 @@ namespace GarleRex.Services
             finally
             {
                 _processing = false;
-                obj.ViewModel.IsBusy = false;
+                details.ViewModel.IsBusy = false;
             }
         }
 
@@ -134,8 +134,8 @@ namespace GarleRex.Services
                 // finally block clears the busy state before any upload has happened.
                 if (CrossMedia.Current?.IsPickPhotoSupported == true && CrossMedia.Current?.IsTakePhotoSupported == true)
                 {
-                    var obj = new MediaSourceDetails { UserOid = oid, ViewModel = viewModel, Category = mediaCategory };
-                    await _navigationService.NavigateToAsync<SelectMediaSourceViewModel>(obj, false);
+                    var details = new MediaSourceDetails { UserOid = oid, ViewModel = viewModel, Category = mediaCategory };
+                    await _navigationService.NavigateToAsync<SelectMediaSourceViewModel>(details, false);
                 }
                 else if (CrossMedia.Current.IsPickPhotoSupported)
                 {

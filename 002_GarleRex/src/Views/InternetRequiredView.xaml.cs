@@ -13,7 +13,7 @@ namespace GarleRex.Views
     {
         public InternetRequiredView()
         {
-            // Builds the XAML tree; loginLayout and its bindings don't exist until this runs.
+            // Builds the XAML tree; retryLayout and its bindings don't exist until this runs.
             InitializeComponent();
         }
     }

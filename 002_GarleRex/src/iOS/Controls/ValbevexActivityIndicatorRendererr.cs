@@ -22,13 +22,13 @@ namespace GarleRex.iOS.Controls
             if (e.NewElement == null)
                 return;
 
-            ValbevexActivityIndicator foo = (ValbevexActivityIndicator)base.Element;
+            ValbevexActivityIndicator indicator = (ValbevexActivityIndicator)base.Element;
 
-            Console.WriteLine(foo.Color.ToHex());
+            Console.WriteLine(indicator.Color.ToHex());
             // The color is read only once, when the element is attached.
             var indicatorView = new UIActivityIndicatorView
             {
-                Color = foo.Color.ToUIColor()
+                Color = indicator.Color.ToUIColor()
             };
             var nativeIndicatorView = new UIView
             {
