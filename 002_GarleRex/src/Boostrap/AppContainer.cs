@@ -5,7 +5,6 @@ using Autofac;
 using Xamarin.Essentials.Implementation;
 using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
-using GarleRex.Boostrap;
 using GarleRex.Controls;
 using GarleRex.ViewModels;
 using GarleRex.Services;

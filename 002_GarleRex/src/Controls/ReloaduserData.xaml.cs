@@ -70,7 +70,7 @@ namespace GarleRex.Controls
                     // other API errors.
                     if(apiex.StatusCode == 404)
                     {
-                        await (vm).NavigationService.NavigateToCreateUserAsync(vm, true);
+                        await vm.NavigationService.NavigateToCreateUserAsync(vm, true);
                     }
                 }
                 catch (Exception ex)

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Valbevex.Domain;
 using Valbevex.Domain.Models;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using GarleRex.Controls.Base;
 using GarleRex.Helpers;
 
@@ -235,7 +234,7 @@ namespace GarleRex.Controls
         }
 
         private static string Translate(string key) =>
-            (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            (string)new TranslateExtension { Text = key }.ProvideValue(null);
 
         /// <summary>
         /// The resource indexer throws when the key is absent, so every key used here must exist in

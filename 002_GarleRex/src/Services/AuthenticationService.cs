@@ -113,7 +113,7 @@ namespace GarleRex.Services
                 // string is returned when there are no claims or no entries.
                 var emails = IdTokenObject["emails"];
 
-                if (emails != null && emails != null && emails.Count() > 0)
+                if (emails != null && emails.Count() > 0)
                     return emails.First().ToString();
             }
 
@@ -125,7 +125,7 @@ namespace GarleRex.Services
             if (IdTokenObject != null)
             {
                 JToken idp = IdTokenObject["idp"];
-                if (idp != null && idp != null)
+                if (idp != null)
                 {
                     return idp.ToString();
                 }
@@ -142,7 +142,7 @@ namespace GarleRex.Services
                 if (IdTokenObject != null)
                 {
                     JToken objectId = IdTokenObject["oid"];
-                    if (objectId != null && objectId != null)
+                    if (objectId != null)
                     {
                         return new Guid(objectId.ToString());
                     }
@@ -160,7 +160,7 @@ namespace GarleRex.Services
             if (IdTokenObject != null)
             {
                 JToken name = IdTokenObject["name"];
-                if (name != null && name != null)
+                if (name != null)
                 {
                     return name.ToString();
                 }

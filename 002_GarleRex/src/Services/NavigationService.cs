@@ -106,8 +106,8 @@ namespace GarleRex.Services
                             // so each tab is left with exactly one page.
                             if (pageIsNavigationPage && navPage.Navigation.NavigationStack.Count() > 1)
                             {
-                                var test = await navPage.Navigation.PopAsync();
-                                await NavigationService.DisposePageAsync(test);
+                                var poppedPage = await navPage.Navigation.PopAsync();
+                                await NavigationService.DisposePageAsync(poppedPage);
                             }
                             else
                             {
@@ -125,8 +125,8 @@ namespace GarleRex.Services
                 {
                     if (CurrentApplication.MainPage.Navigation.NavigationStack.Count() > 1)
                     {
-                        var Current = await CurrentApplication.MainPage.Navigation.PopAsync();
-                        await NavigationService.DisposePageAsync(Current);
+                        var poppedPage = await CurrentApplication.MainPage.Navigation.PopAsync();
+                        await NavigationService.DisposePageAsync(poppedPage);
                     }
                     else
                     {
@@ -321,13 +321,11 @@ namespace GarleRex.Services
             // may be null. Otherwise the parameterless constructor is used.
             if (AcceptsObjectParameter(pageType))
             {
-                var newParameterValue = Activator.CreateInstance(pageType, parameter) as Page;
-                return newParameterValue;
+                return Activator.CreateInstance(pageType, parameter) as Page;
             }
             else
             {
-                var defaultConstructorValue = Activator.CreateInstance(pageType) as Page;
-                return defaultConstructorValue;
+                return Activator.CreateInstance(pageType) as Page;
             }
         }
 
@@ -393,8 +391,7 @@ namespace GarleRex.Services
                     {
                         // The pop is chosen by the requested tab, not by whichever tab is current,
                         // so the two always match here.
-                        var amIRoot = PopTabToRootAsync(tab);
-                        await amIRoot;
+                        await PopTabToRootAsync(tab);
                     }
                 }
                 
