@@ -337,33 +337,32 @@ namespace GarleRex.ViewModels {
         }
 
         /// <summary>
-        /// Bit layout is Monday = bit 0 through Sunday = bit 6, e.g. Monday, Wednesday and Friday
-        /// give 1 + 4 + 16 = 21. This must agree with Days as read through HasDay in
-        /// InitializeAsync.
+        /// Packs the day switches into a Days mask, e.g. Monday, Wednesday and Friday give
+        /// 1 + 4 + 16 = 21; InitializeAsync reads it back through HasDay.
         /// </summary>
         private int GetDays() {
             int days = 0;            
 
             if (Monday)
-                days |= (1 << 0);
+                days |= (int)Days.Monday;
 
             if (Tuesday)
-                days |= (1 << 1);
+                days |= (int)Days.Tuesday;
 
             if (Wednesday)
-                days |= (1 << 2);
+                days |= (int)Days.Wednesday;
 
             if (Thursday)
-                days |= (1 << 3);
+                days |= (int)Days.Thursday;
 
             if (Friday)
-                days |= (1 << 4);
+                days |= (int)Days.Friday;
 
             if (Saturday)
-                days |= (1 << 5);
+                days |= (int)Days.Saturday;
 
             if (Sunday)
-                days |= (1 << 6);
+                days |= (int)Days.Sunday;
 
             return days;
         }
