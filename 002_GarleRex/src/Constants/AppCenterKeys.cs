@@ -1,7 +1,7 @@
 namespace GarleRex.Constants
 {
     /// <summary>
-    /// App Center app secrets per platform. These are stand-in values: set the real secrets of
+    /// App Center app secrets per platform. These are placeholder values: set the real secrets of
     /// the App Center apps before a release build.
     /// </summary>
     public static class AppCenterKeys

@@ -62,7 +62,7 @@ namespace GarleRex.Services
                         _firstTime = false;
                     }
 
-                    // If LocationE was not saved before, try again to get location
+                    // If no location was found before, try again to get location
                     if (position == null)
                     {
 						// The stored precision is cast straight to GeolocationAccuracy, so the
