@@ -198,6 +198,16 @@ namespace GarleRex.Services
         /// </summary>
         private async Task InternalNavigateToAsync(Type viewModelType, object parameter, bool modal = false)
         {
+            // A page of the same type already on top of the selected tab (a repeated tap) is not
+            // built again, so its view model starts nothing; the side menu closes as after a push.
+            if (!modal && CurrentApplication.MainPage is MasterDetailView shownMdp
+                && shownMdp.TabbedView?.CurrentPage is NavigationPage shownTab
+                && shownTab.CurrentPage?.GetType() == GetPageTypeForViewModel(viewModelType))
+            {
+                shownMdp.IsPresented = false;
+                return;
+            }
+
             Page page = null;
             try
             {
@@ -254,30 +264,9 @@ namespace GarleRex.Services
                     {
                         var selectedTab = currentMdp.TabbedView.CurrentPage;
 
-                        if (selectedTab is ValbevexNavigationPage navigationPage && navigationPage != null)
+                        if (selectedTab is NavigationPage selectedTabAsNavigationPage && selectedTabAsNavigationPage != null)
                         {
-                            // Pushing is skipped when the top page already has the same type,
-                            // which stops repeated taps from stacking duplicates. The skipped page
-                            // is disposed.
-                            if (navigationPage.CurrentPage == null || navigationPage.CurrentPage.GetType() != page.GetType())
-                            {
-                                await navigationPage.PushAsync(page);
-                            }
-                            else
-                            {
-                                await DisposePageAsync(page);
-                            }
-                        }
-                        else if (selectedTab is NavigationPage selectedTabAsNavigationPage && selectedTabAsNavigationPage != null)
-                        {
-                            if (selectedTabAsNavigationPage.CurrentPage == null || selectedTabAsNavigationPage.CurrentPage.GetType() != page.GetType())
-                            {
-                                await selectedTabAsNavigationPage.PushAsync(page);
-                            }
-                            else
-                            {
-                                await DisposePageAsync(page);
-                            }
+                            await selectedTabAsNavigationPage.PushAsync(page);
                         }
 
                         // Closes the side menu so that the pushed page can be seen.

@@ -1,7 +1,6 @@
 using GarleRex.Constants;
 using GarleRex.Services;
 using GarleRex.ViewModels.Base;
-using GarleRex.Views;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -28,15 +27,8 @@ namespace GarleRex.ViewModels
             MessagingCenter.Subscribe<IBluetoothService>(this, MessagingConstants.BluetoothLongPressed, (sender) => OpenRequestHelp());
         }
 
-        /// <summary>
-        /// A Request help page already on top keeps its countdown or request; nothing new starts.
-        /// </summary>
         private void OpenRequestHelp() =>
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                if (!((Application.Current.MainPage as MasterDetailView)?.TabbedView?.CurrentPage is NavigationPage tab && tab.CurrentPage is RequestHelpView))
-                    await _navigationService.NavigateToAsync<RequestHelpViewModel>();
-            });
+            Device.BeginInvokeOnMainThread(async () => await _navigationService.NavigateToAsync<RequestHelpViewModel>());
 
         public override async Task DisposeAsync()
         {
